@@ -12,30 +12,17 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
     using Ralrolio.Core.Application.Authorization.Interfaces;
     using Ralrolio.Core.Application.Dto;
     using Ralrolio.Core.Domain;
-    using Ralrolio.Core.Domain.NHibernateQueries;
     using Ralrolio.Core.Domain.Specification;
     using Ralrolio.Core.Infraestructure.Validation;
-    using Ralrolio.Evolution.Application.Dto.Agenda;
-    using Ralrolio.Evolution.Application.Dto.Bancos;
-    using Ralrolio.Evolution.Application.Dto.BuscadorDeEntidadesGenerico;
     using Ralrolio.Evolution.Application.Dto.Clientes;
     using Ralrolio.Evolution.Application.Dto.Empresas;
-    using Ralrolio.Evolution.Application.Dto.Facturas;
-    using Ralrolio.Evolution.Application.Dto.Libros;
-    using Ralrolio.Evolution.Application.Dto.Operaciones;
-    using Ralrolio.Evolution.Application.Dto.Picados;
     using Ralrolio.Evolution.Domain.Entities.Clientes;
     using Ralrolio.Evolution.Domain.Entities.Empresas;
-    using Ralrolio.Evolution.Domain.Entities.Libros;
-    using Ralrolio.Evolution.Domain.Enumerations.Libros;
-    using Ralrolio.Evolution.Domain.Enumerations.Terceros;
     using Ralrolio.Evolution.Domain.Factories.Clientes;
     using Ralrolio.Evolution.Domain.Validation;
     using Ralrolio.Evolution.Facturacion.Application.Services.Interfaces.Clientes;
     using Ralrolio.Core.Infraestructure.CrossCutting.Dependency;
     using Ralrolio.Core.Infraestructure.CrossCutting.Scope;
-    using Ralrolio.Core.Application.ApplicationContext;
-    using Ralrolio.Core.Application.Services.Reports;
     #endregion
 
     /// <summary>

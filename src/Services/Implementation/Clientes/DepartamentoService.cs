@@ -5,7 +5,6 @@ using Ralrolio.Core.Domain;
 using Ralrolio.Core.Domain.Specification;
 using Ralrolio.Core.Infraestructure.Validation;
 using Ralrolio.Evolution.Application.Dto.Clientes;
-using Ralrolio.Evolution.Application.Exceptions;
 using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Domain.Entities.Empresas;
 using Ralrolio.Evolution.Domain.Factories.Clientes;

@@ -15,7 +15,6 @@ using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Domain.Entities.Empresas;
 using Ralrolio.Evolution.Domain.Factories.Clientes;
-using Ralrolio.Evolution.Domain.Queries.Filters.Clientes;
 using Ralrolio.Evolution.Domain.Validation;
 using Ralrolio.Evolution.Facturacion.Application.Services.Interfaces.Clientes;
 

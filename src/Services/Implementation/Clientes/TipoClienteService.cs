@@ -16,7 +16,6 @@ using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Domain.Entities.Empresas;
 using Ralrolio.Evolution.Domain.Entities.Maestros;
 using Ralrolio.Evolution.Domain.Factories.Clientes;
-using Ralrolio.Evolution.Domain.Queries.Filters.Clientes;
 using Ralrolio.Evolution.Domain.Validation;
 using Ralrolio.Evolution.Facturacion.Application.Services.Interfaces.Clientes;
 

@@ -15,7 +15,6 @@ using Ralrolio.Core.Domain.Exceptions;
 using Ralrolio.Core.Domain.Specification;
 using Ralrolio.Evolution.Domain.Entities.Maestros;
 using Ralrolio.Evolution.Facturacion.Application.Services.Interfaces.Clientes;
-using Ralrolio.Evolution.Application.Services.Implementation;
 using Ralrolio.Evolution.Domain.Factories.Clientes;
 using Ralrolio.Core.Domain.Entities;
 using Ralrolio.Evolution.Domain.Validation;

@@ -1,0 +1,47 @@
+using System;
+using Ralrolio.Core.Application.Dto;
+using Ralrolio.Evolution.Application.Dto.Empresas;
+using Ralrolio.Evolution.Domain.Factories.Empresas;
+using Ralrolio.Evolution.Facturacion.Application.Authorization;
+using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Clientes;
+using Ralrolio.Evolution.Facturacion.Domain;
+using Ralrolio.Stubs;
+
+// The caller's part: a new store with the rows every database starts with, a signed-in role
+// holding the module's permissions, and the services made by hand.
+var store = new InMemoryRepositoryFactory();
+DatosIniciales.Cargar(store);
+var autorizacion = new AuthorizationManagerStandIn(FacturacionMaestrosPermissions.Permissions);
+var adapter = new MapsterTypeAdapter();
+
+var empresaEntity = EmpresaFactory.CreateEmpresa();
+empresaEntity.Codigo = "001";
+empresaEntity.NombreEmpresa = "Distribuciones del Sur";
+store.SaveOrUpdate(empresaEntity);
+var empresa = empresaEntity.ProjectedAs<EmpresaDto>(adapter);
+Console.WriteLine("Empresa {0} - {1}", empresa.Codigo, empresa.NombreEmpresa);
+
+var grupos = new GrupoClienteService(store, adapter, autorizacion, null, store);
+foreach (var (codigo, descripcion) in new[] { ("MAY", "Mayoristas"), ("MIN", "Minoristas") })
+{
+    var grupo = grupos.NewDto();
+    grupo.Codigo = codigo;
+    grupo.Descripcion = descripcion;
+    grupo.Empresa = empresa;
+    grupos.Save(grupo);
+}
+var rutas = new RutaClienteService(store, adapter, autorizacion, null, store);
+var ruta = rutas.NewDto();
+ruta.Codigo = "R1";
+ruta.Descripcion = "Ruta costa";
+ruta.Empresa = empresa;
+rutas.Save(ruta);
+
+foreach (var grupo in grupos.GetAllGrupoClienteByEmpresa(empresa))
+{
+    Console.WriteLine("Grupo de clientes {0}: {1} - {2}", grupo.Id, grupo.Codigo, grupo.Descripcion);
+}
+foreach (var r in rutas.GetAllRutaClienteByEmpresa(empresa))
+{
+    Console.WriteLine("Ruta {0}: {1} - {2}", r.Id, r.Codigo, r.Descripcion);
+}

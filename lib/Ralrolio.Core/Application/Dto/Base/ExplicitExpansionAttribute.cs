@@ -1,0 +1,9 @@
+using System;
+
+namespace Ralrolio.Core.Application.Dto.Base
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ExplicitExpansionAttribute : Attribute
+    {
+    }
+}

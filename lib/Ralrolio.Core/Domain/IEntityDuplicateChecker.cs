@@ -1,0 +1,6 @@
+namespace Ralrolio.Core.Domain
+{
+    public interface IEntityDuplicateChecker
+    {
+    }
+}

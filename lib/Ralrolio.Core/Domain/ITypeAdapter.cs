@@ -1,0 +1,7 @@
+namespace Ralrolio.Core.Domain
+{
+    public interface ITypeAdapter
+    {
+        TTarget Adapt<TTarget>(object source);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ralrolio.Core.Infraestructure.CrossCutting.Dependency
+{
+    public interface ILifetimeDependency
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ralrolio.Core.Infraestructure.CrossCutting.Scope
+{
+    public interface IDbContextScoped
+    {
+    }
+}

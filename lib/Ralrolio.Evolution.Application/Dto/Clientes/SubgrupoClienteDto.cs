@@ -1,0 +1,12 @@
+using Ralrolio.Core.Application.Dto.Base;
+using Ralrolio.Evolution.Application.Dto.Empresas;
+
+namespace Ralrolio.Evolution.Application.Dto.Clientes
+{
+    public class SubgrupoClienteDto : BaseDto
+    {
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+        public EmpresaDto Empresa { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ralrolio.Evolution.Domain.Entities.Clientes
+{
+    public class Proveedor : Tercero
+    {
+        public TipoProveedor TipoProveedor { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ralrolio.Evolution.Domain.Entities.Facturacion.Compras
+{
+    public class EstadoRecepcionCompra : EstadoCicloCompra
+    {
+    }
+}

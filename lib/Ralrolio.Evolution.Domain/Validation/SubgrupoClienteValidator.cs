@@ -1,0 +1,16 @@
+using FluentValidation;
+using Ralrolio.Core.Infraestructure.Validation;
+using Ralrolio.Evolution.Domain.Entities.Clientes;
+
+namespace Ralrolio.Evolution.Domain.Validation
+{
+    public class SubgrupoClienteValidator : InternalAbstractValidator<SubgrupoCliente>
+    {
+        public SubgrupoClienteValidator()
+        {
+            RuleFor(x => x.Codigo).NotEmpty();
+            RuleFor(x => x.Descripcion).NotEmpty();
+            RuleFor(x => x.Empresa).NotNull();
+        }
+    }
+}
