@@ -1,9 +1,13 @@
 using System;
+using System.Collections.ObjectModel;
 using Ralrolio.Core.Application.Dto;
 using Ralrolio.Evolution.Application.Dto.Empresas;
+using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
+using Ralrolio.Evolution.Application.Services.Implementation.Maestros;
 using Ralrolio.Evolution.Domain.Factories.Empresas;
 using Ralrolio.Evolution.Facturacion.Application.Authorization;
 using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Clientes;
+using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Facturacion;
 using Ralrolio.Evolution.Facturacion.Domain;
 using Ralrolio.Stubs;
 
@@ -44,4 +48,22 @@ foreach (var grupo in grupos.GetAllGrupoClienteByEmpresa(empresa))
 foreach (var r in rutas.GetAllRutaClienteByEmpresa(empresa))
 {
     Console.WriteLine("Ruta {0}: {1} - {2}", r.Id, r.Codigo, r.Descripcion);
+}
+
+// The company's billing settings: its currency and one sales series.
+var facturacion = new EmpresaFacturacionService(store, adapter, autorizacion, null, new EmpresaService(store, adapter, autorizacion, null), store);
+var perfil = facturacion.NewDto(empresa);
+var serieVentas = facturacion.NewSerieComercialDto();
+serieVentas.Serie = "V";
+serieVentas.Ventas = true;
+serieVentas.Predeterminada = true;
+serieVentas.Impuesto = facturacion.GetImpuestosDeSerieComercial()[0];
+perfil.SeriesComerciales = new ObservableCollection<SerieComercialDto> { serieVentas };
+perfil.Moneda = facturacion.GetMonedas()[0];
+facturacion.Save(perfil);
+foreach (var fila in facturacion.GetEmpresas())
+{
+    var guardado = facturacion.GetById(fila.Id);
+    Console.WriteLine("Facturación de {0} ({1}): moneda {2}, serie {3}", guardado, fila.TieneDatosFacturacion ? "con datos" : "sin datos",
+        guardado.Moneda.Codigo, guardado.SeriesComerciales[0].Serie);
 }

@@ -11,18 +11,18 @@ namespace Ralrolio.Stubs
         private readonly HashSet<string> names;
 
         public AuthorizationManagerStandIn(IEnumerable<RalrolioPermission> permissions)
-            : this((permissions ?? Enumerable.Empty<RalrolioPermission>()).Where(p => p != null).Select(p => p.Name).ToArray())
+            : this(permissions.Select(p => p.Name).ToArray())
         {
         }
 
         public AuthorizationManagerStandIn(params string[] names)
         {
-            this.names = new HashSet<string>((names ?? new string[0]).Where(n => n != null));
+            this.names = new HashSet<string>(names ?? new string[0]);
         }
 
         public bool HasPermission(string permission)
         {
-            return permission != null && names.Contains(permission);
+            return names.Contains(permission);
         }
     }
 }

@@ -7,31 +7,27 @@ using System.Reflection;
 using Ralrolio.Core.Domain;
 using Ralrolio.Core.Domain.Entities.Base;
 using Ralrolio.Core.Domain.Specification;
+using Table = System.Collections.Generic.SortedDictionary<int, Ralrolio.Core.Domain.Entities.Base.Entity>;
 
 namespace Ralrolio.Stubs
 {
     public class InMemoryRepositoryFactory : IRepositoryFactory, IRepositoryFactoryWithTypeId<string>
     {
-        private readonly Dictionary<Type, SortedDictionary<int, Entity>> tables = new Dictionary<Type, SortedDictionary<int, Entity>>();
+        private readonly Dictionary<Type, Table> tables = new Dictionary<Type, Table>();
         private readonly Dictionary<Type, int> lastIds = new Dictionary<Type, int>();
-        // Members of each owned collection as of the entity's last save, keyed by (type, id) then property name.
+        // (type, id) -> owned collection -> its members at the last save
         private readonly Dictionary<(Type, int), Dictionary<string, List<Entity>>> owned = new Dictionary<(Type, int), Dictionary<string, List<Entity>>>();
 
         public T GetById<T>(int id) where T : Entity
         {
-            foreach (KeyValuePair<Type, SortedDictionary<int, Entity>> table in tables.ToList())
-            {
-                if (typeof(T).IsAssignableFrom(table.Key) && table.Value.TryGetValue(id, out Entity entity))
-                {
-                    return (T)entity;
-                }
-            }
-            return null;
+            return tables.Where(t => typeof(T).IsAssignableFrom(t.Key) && t.Value.ContainsKey(id))
+                .Select(t => (T)t.Value[id]).FirstOrDefault();
         }
 
         public IQueryable<T> GetAll<T>() where T : Entity
         {
-            return new NullSafeQuery<T>(Stored<T>());
+            IQueryable<T> source = Stored<T>().AsQueryable();
+            return new NullSafeQuery<T>(source.Expression, source.Provider);
         }
 
         public IQueryable<T> GetAllMatching<T>(ISpecification<T> specification) where T : Entity
@@ -41,18 +37,11 @@ namespace Ralrolio.Stubs
 
         public void SaveOrUpdate<T>(T entity) where T : Entity
         {
-            if (entity == null)
-            {
-                return;
-            }
             var visited = new HashSet<Entity>(ReferenceEqualityComparer.Instance);
             var orphans = new List<Entity>();
             Save(entity, true, visited, orphans);
-            var removed = new HashSet<Entity>(ReferenceEqualityComparer.Instance);
-            foreach (Entity orphan in orphans.Where(o => !visited.Contains(o)))
-            {
-                Remove(orphan, removed);
-            }
+            var removed = new HashSet<Entity>(visited, ReferenceEqualityComparer.Instance);
+            orphans.ForEach(o => Remove(o, removed));
         }
 
         public void Delete<T>(int id) where T : Entity
@@ -64,24 +53,13 @@ namespace Ralrolio.Stubs
             }
         }
 
-        // Snapshot taken when enumeration starts, so queries see the store as it is when they run.
-        private IEnumerable<T> Stored<T>()
+        // Copied when enumeration starts: a query sees the store as it is when it runs.
+        private IEnumerable<T> Stored<T>() where T : Entity
         {
-            List<Entity> all = tables.Where(t => typeof(T).IsAssignableFrom(t.Key)).SelectMany(t => t.Value.Values).ToList();
-            foreach (Entity entity in all)
+            foreach (Entity entity in tables.Where(t => typeof(T).IsAssignableFrom(t.Key)).SelectMany(t => t.Value.Values).ToList())
             {
-                yield return (T)(object)entity;
+                yield return (T)entity;
             }
-        }
-
-        private SortedDictionary<int, Entity> Table(Type type)
-        {
-            if (!tables.TryGetValue(type, out SortedDictionary<int, Entity> table))
-            {
-                tables[type] = table = new SortedDictionary<int, Entity>();
-                lastIds[type] = 0;
-            }
-            return table;
         }
 
         private void Save(Entity entity, bool root, HashSet<Entity> visited, List<Entity> orphans)
@@ -91,39 +69,34 @@ namespace Ralrolio.Stubs
                 return;
             }
             Type type = entity.GetType();
-            SortedDictionary<int, Entity> table = Table(type);
+            if (!tables.TryGetValue(type, out Table table))
+            {
+                tables[type] = table = new Table();
+                lastIds[type] = 0;
+            }
             if (entity.Id == 0)
             {
                 entity.Id = ++lastIds[type];
             }
-            else if (table.TryGetValue(entity.Id, out Entity held) && !ReferenceEquals(held, entity) && !root)
+            else if (!root && table.TryGetValue(entity.Id, out Entity held) && held != entity)
             {
-                // A detached copy standing for an already stored entity: only a reference, leave the store alone.
-                return;
+                return; // a detached copy of a stored entity, used only as a reference
             }
             table[entity.Id] = entity;
             lastIds[type] = Math.Max(lastIds[type], entity.Id);
-
             owned.TryGetValue((type, entity.Id), out Dictionary<string, List<Entity>> before);
             var now = new Dictionary<string, List<Entity>>();
             foreach (PropertyInfo property in Navigations(type))
             {
                 object value = Read(property, entity);
-                if (value is Entity reference)
+                List<Entity> members = value is Entity one ? new List<Entity> { one } : (value as IEnumerable)?.OfType<Entity>().ToList();
+                members?.ForEach(m => Save(m, false, visited, orphans));
+                if (value is IEnumerable && IsOwned(property))
                 {
-                    Save(reference, false, visited, orphans);
-                }
-                else if (value is IEnumerable collection)
-                {
-                    List<Entity> members = collection.OfType<Entity>().ToList();
-                    members.ForEach(m => Save(m, false, visited, orphans));
-                    if (IsOwned(property))
+                    now[property.Name] = members;
+                    if (before != null && before.TryGetValue(property.Name, out List<Entity> old))
                     {
-                        now[property.Name] = members;
-                        if (before != null && before.TryGetValue(property.Name, out List<Entity> old))
-                        {
-                            orphans.AddRange(old.Where(o => !members.Contains(o, ReferenceEqualityComparer.Instance)));
-                        }
+                        orphans.AddRange(old.Where(o => !members.Contains(o, ReferenceEqualityComparer.Instance)));
                     }
                 }
             }
@@ -132,30 +105,16 @@ namespace Ralrolio.Stubs
 
         private void Remove(Entity entity, HashSet<Entity> visited)
         {
-            if (!visited.Add(entity))
-            {
-                return;
-            }
             Type type = entity.GetType();
-            if (!tables.TryGetValue(type, out SortedDictionary<int, Entity> table)
-                || !table.TryGetValue(entity.Id, out Entity held) || !ReferenceEquals(held, entity))
+            if (!visited.Add(entity) || !tables[type].TryGetValue(entity.Id, out Entity held) || held != entity)
             {
                 return;
             }
-            table.Remove(entity.Id);
-            var members = new List<Entity>();
+            tables[type].Remove(entity.Id);
             if (owned.Remove((type, entity.Id), out Dictionary<string, List<Entity>> before))
             {
-                members.AddRange(before.Values.SelectMany(m => m));
+                before.Values.SelectMany(m => m).ToList().ForEach(m => Remove(m, visited));
             }
-            foreach (PropertyInfo property in Navigations(type).Where(IsOwned))
-            {
-                if (Read(property, entity) is IEnumerable collection)
-                {
-                    members.AddRange(collection.OfType<Entity>());
-                }
-            }
-            members.ForEach(m => Remove(m, visited));
         }
 
         private static IEnumerable<PropertyInfo> Navigations(Type type)
@@ -165,11 +124,10 @@ namespace Ralrolio.Stubs
                     && (typeof(Entity).IsAssignableFrom(p.PropertyType) || typeof(IEnumerable).IsAssignableFrom(p.PropertyType)));
         }
 
-        // Owned collections are IList<X>, ICollection<X>, List<X> and the like; a plain IEnumerable<X> is taken as computed.
+        // IList<X>, ICollection<X>, List<X>...; a plain IEnumerable<X> is taken as computed, not owned.
         private static bool IsOwned(PropertyInfo property)
         {
-            Type type = property.PropertyType;
-            return type.GetInterfaces().Append(type)
+            return property.PropertyType.GetInterfaces().Append(property.PropertyType)
                 .Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>));
         }
 

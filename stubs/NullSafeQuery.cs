@@ -1,4 +1,4 @@
-// Stands in for the database's LINQ provider: runs queries in memory with SQL-like null handling (see NullGuardVisitor).
+// Stands in for the database's LINQ provider: runs queries in memory, null-safe (see NullGuardVisitor).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,13 +10,6 @@ namespace Ralrolio.Stubs
     public class NullSafeQuery<T> : IOrderedQueryable<T>, IQueryProvider
     {
         private readonly IQueryProvider inner;
-
-        public NullSafeQuery(IEnumerable<T> source)
-        {
-            IQueryable<T> root = source.AsQueryable();
-            inner = root.Provider;
-            Expression = root.Expression;
-        }
 
         public NullSafeQuery(Expression expression, IQueryProvider inner)
         {
@@ -32,7 +25,7 @@ namespace Ralrolio.Stubs
 
         public IEnumerator<T> GetEnumerator()
         {
-            return inner.CreateQuery<T>(NullGuardVisitor.Rewrite(Expression)).GetEnumerator();
+            return inner.CreateQuery<T>(new NullGuardVisitor().Visit(Expression)).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -53,12 +46,12 @@ namespace Ralrolio.Stubs
 
         public TResult Execute<TResult>(Expression expression)
         {
-            return inner.Execute<TResult>(NullGuardVisitor.Rewrite(expression));
+            return inner.Execute<TResult>(new NullGuardVisitor().Visit(expression));
         }
 
         public object Execute(Expression expression)
         {
-            return inner.Execute(NullGuardVisitor.Rewrite(expression));
+            return inner.Execute(new NullGuardVisitor().Visit(expression));
         }
     }
 }

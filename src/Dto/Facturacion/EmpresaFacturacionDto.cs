@@ -6,7 +6,6 @@ using Ralrolio.Core.Domain.Entities;
 
 using Ralrolio.Evolution.Application.Dto.Empresas;
 
-using Ralrolio.Evolution.Domain.Enums;
 using Ralrolio.Core.Domain.Entities.Base;
 using Ralrolio.Evolution.Application.Dto.Maestros;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;

@@ -1,4 +1,6 @@
+using System.Collections.ObjectModel;
 using Ralrolio.Core.Application.Dto.Base;
+using Ralrolio.Evolution.Application.Dto.Empresas.EjerciciosFiscales;
 
 namespace Ralrolio.Evolution.Application.Dto.Empresas
 {
@@ -7,5 +9,6 @@ namespace Ralrolio.Evolution.Application.Dto.Empresas
         public string Codigo { get; set; }
         public string NombreEmpresa { get; set; }
         public string NifCif { get; set; }
+        public ObservableCollection<EjercicioFiscalDto> EjerciciosFiscales { get; set; }
     }
 }

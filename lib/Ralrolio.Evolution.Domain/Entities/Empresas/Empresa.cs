@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ralrolio.Core.Domain.Entities.Base;
 
 namespace Ralrolio.Evolution.Domain.Entities.Empresas
@@ -8,5 +9,6 @@ namespace Ralrolio.Evolution.Domain.Entities.Empresas
         public string NombreEmpresa { get; set; }
         public string NifCif { get; set; }
         public DomicilioFiscal DomicilioFiscal { get; set; }
+        public IList<EjercicioFiscal> EjerciciosFiscales { get; set; }
     }
 }

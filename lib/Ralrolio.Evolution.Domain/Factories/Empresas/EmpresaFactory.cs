@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ralrolio.Evolution.Domain.Entities.Empresas;
 
 namespace Ralrolio.Evolution.Domain.Factories.Empresas
@@ -6,7 +7,7 @@ namespace Ralrolio.Evolution.Domain.Factories.Empresas
     {
         public static Empresa CreateEmpresa()
         {
-            return new Empresa { DomicilioFiscal = new DomicilioFiscal() };
+            return new Empresa { DomicilioFiscal = new DomicilioFiscal(), EjerciciosFiscales = new List<EjercicioFiscal>() };
         }
     }
 }

@@ -9,8 +9,6 @@ using Ralrolio.Core.Domain;
 using Ralrolio.Core.Domain.Exceptions;
 using Ralrolio.Core.Domain.Specification;
 using Ralrolio.Evolution.Application.Authorization;
-using Ralrolio.Evolution.Application.Dto.Contabilidad.Maestros;
-using Ralrolio.Evolution.Application.Services.Interfaces.Contabilidad.Maestros;
 using Ralrolio.Evolution.Application.Services.Interfaces.Maestros;
 using Ralrolio.Evolution.Domain.Entities.Maestros;
 using Ralrolio.Evolution.Domain.Factories.Facturacion;
@@ -25,7 +23,6 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Fac
     using Ralrolio.Evolution.Domain.Entities.Empresas;
     using Ralrolio.Evolution.Domain.Entities.Facturacion;
     using Dto.Facturacion;
-    using Interfaces.Maestros;
 
     public class EmpresaFacturacionService : EmpresaConEjercicioFiscalYActividadService<EmpresaFacturacion, EmpresaFacturacionDto, EmpresaFacturacionListDto>, IEmpresaFacturacionService
     {
@@ -374,6 +371,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Fac
             foreach (var r in entities)
             {
                 var ec = CrearListDto(r.Empresa);
+                ec.IdDatosFacturacion = r.Id;
                 dtos.Add(ec);
             }
 

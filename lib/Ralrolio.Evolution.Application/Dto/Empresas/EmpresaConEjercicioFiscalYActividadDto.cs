@@ -1,0 +1,8 @@
+using Ralrolio.Core.Application.Dto.Base;
+
+namespace Ralrolio.Evolution.Application.Dto.Empresas
+{
+    public class EmpresaConEjercicioFiscalYActividadDto : BaseDto
+    {
+    }
+}

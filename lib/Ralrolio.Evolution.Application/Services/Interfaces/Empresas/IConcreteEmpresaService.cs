@@ -1,0 +1,6 @@
+namespace Ralrolio.Evolution.Application.Services.Interfaces.Empresas
+{
+    public interface IConcreteEmpresaService<TEntity, TDto>
+    {
+    }
+}

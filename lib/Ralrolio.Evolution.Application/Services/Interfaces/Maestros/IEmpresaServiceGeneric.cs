@@ -1,0 +1,6 @@
+namespace Ralrolio.Evolution.Application.Services.Interfaces.Maestros
+{
+    public interface IEmpresaService<TDto, TListDto>
+    {
+    }
+}
