@@ -59,6 +59,40 @@ namespace Ralrolio.Stubs
             return Expression.Coalesce(Expression.Convert(e, sequence), empty);
         }
 
+        // As in SQL, a value read through a null reference (x.Cadena.Id with no Cadena) equals nothing, not even 0.
+        protected override Expression VisitBinary(BinaryExpression node)
+        {
+            Type type = node.Left.Type;
+            if (node.NodeType != ExpressionType.Equal || node.Method != null || type != node.Right.Type || !type.IsValueType
+                || Nullable.GetUnderlyingType(type) != null || !(ThroughReference(node.Left) || ThroughReference(node.Right)))
+            {
+                return base.VisitBinary(node);
+            }
+            Type lifted = typeof(Nullable<>).MakeGenericType(type);
+            Expression equal = Expression.Equal(Lift(node.Left, lifted), Lift(node.Right, lifted), true, null);
+            return Expression.Equal(equal, Expression.Constant(true, typeof(bool?)));
+        }
+
+        private static bool ThroughReference(Expression e)
+        {
+            return e is MemberExpression m && m.Expression != null && !m.Expression.Type.IsValueType;
+        }
+
+        // The operand as a nullable value: null when the reference it is read through is null.
+        private Expression Lift(Expression e, Type lifted)
+        {
+            if (!ThroughReference(e))
+            {
+                return Expression.Convert(Visit(e), lifted);
+            }
+            var member = (MemberExpression)e;
+            Expression inst = Visit(member.Expression);
+            ParameterExpression v = Expression.Variable(inst.Type);
+            return Expression.Block(lifted, new[] { v }, Expression.Assign(v, inst),
+                Expression.Condition(Expression.ReferenceEqual(v, Expression.Constant(null, inst.Type)),
+                    Expression.Constant(null, lifted), Expression.Convert(member.Update(v), lifted), lifted));
+        }
+
         protected override Expression VisitUnary(UnaryExpression node)
         {
             Expression operand = Visit(node.Operand);
