@@ -4,6 +4,7 @@ using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Domain.Factories.Empresas;
 using Ralrolio.Evolution.Facturacion.Application.Authorization;
 using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Clientes;
+using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Facturacion;
 using Ralrolio.Evolution.Facturacion.Domain;
 using Ralrolio.Stubs;
 
@@ -44,4 +45,14 @@ foreach (var grupo in grupos.GetAllGrupoClienteByEmpresa(empresa))
 foreach (var r in rutas.GetAllRutaClienteByEmpresa(empresa))
 {
     Console.WriteLine("Ruta {0}: {1} - {2}", r.Id, r.Codigo, r.Descripcion);
+}
+
+var representantes = new RepresentanteService(store, adapter, autorizacion, null, store);
+var representante = representantes.NewDto(empresa);
+representante.Codigo = "REP1";
+representante.Nombre = "Ana Ruiz";
+representantes.Save(representante);
+foreach (var r in representantes.GetAllRepresentanteByEmpresa(empresa))
+{
+    Console.WriteLine("Representante {0}: {1} - {2} (empresa {3})", r.Id, r.Codigo, r.Nombre, r.Empresa.Codigo);
 }

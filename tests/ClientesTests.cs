@@ -148,6 +148,21 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
+        public void UnCodigoVacioSeRechazaYNoSeGuardaNada()
+        {
+            var e = new Escenario();
+            var empresa = e.NuevaEmpresa("A");
+            var rutas = new RutaClienteService(e.Store, e.Adapter, e.Autorizacion, null, e.Store);
+            Assert.Throws<ValidationException>(() => rutas.Save(Rellenar(rutas.NewDto(), "", empresa)));
+            Assert.Empty(rutas.GetAllRutaClienteByEmpresa(empresa));
+
+            var ruta = rutas.Save(Rellenar(rutas.NewDto(), "R1", empresa));
+            ruta.Codigo = "";
+            Assert.Throws<ValidationException>(() => rutas.Save(ruta));
+            Assert.Equal("R1", rutas.GetById(ruta.Id).Codigo);
+        }
+
+        [Fact]
         public void SinDescripcionOEmpresaConocidaLaValidacionRechazaElMaestro()
         {
             var e = new Escenario();

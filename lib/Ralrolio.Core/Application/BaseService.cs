@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Ralrolio.Core.Application.Authorization.Interfaces;
 using Ralrolio.Core.Application.Dto;
 using Ralrolio.Core.Application.Dto.Base;
@@ -50,9 +52,13 @@ namespace Ralrolio.Core.Application
         public virtual TDto Save(TDto dto)
         {
             CheckPermission(CrudPermission, "Save");
+            // A refused save leaves the stored record as it was, as the rolled-back transaction would.
+            TEntity stored = dto.IsNew ? null : GetEntityById(dto.Id);
+            List<KeyValuePair<PropertyInfo, object>> before = Values(stored);
             var entity = EntityFromDto(dto);
             if (!Validate(entity))
             {
+                before.ForEach(v => v.Key.SetValue(stored, v.Value));
                 throw new ValidationException(typeof(TEntity).Name);
             }
             RepositoryFactory.SaveOrUpdate(entity);
@@ -76,6 +82,17 @@ namespace Ralrolio.Core.Application
         protected TEntity GetEntityById(int id)
         {
             return RepositoryFactory.GetById<TEntity>(id);
+        }
+
+        private static List<KeyValuePair<PropertyInfo, object>> Values(TEntity entity)
+        {
+            if (entity == null)
+            {
+                return new List<KeyValuePair<PropertyInfo, object>>();
+            }
+            return entity.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanRead && p.GetSetMethod(true) != null && p.GetIndexParameters().Length == 0)
+                .Select(p => new KeyValuePair<PropertyInfo, object>(p, p.GetValue(entity))).ToList();
         }
 
         private void CheckPermission(string permission, string operation)
