@@ -50,6 +50,16 @@ foreach (var r in rutas.GetAllRutaClienteByEmpresa(empresa))
     Console.WriteLine("Ruta {0}: {1} - {2}", r.Id, r.Codigo, r.Descripcion);
 }
 
+var representantes = new RepresentanteService(store, adapter, autorizacion, null, store);
+var representante = representantes.NewDto(empresa);
+representante.Codigo = "REP1";
+representante.Nombre = "Ana Ruiz";
+representantes.Save(representante);
+foreach (var r in representantes.GetAllRepresentanteByEmpresa(empresa))
+{
+    Console.WriteLine("Representante {0}: {1} - {2} (empresa {3})", r.Id, r.Codigo, r.Nombre, r.Empresa.Codigo);
+}
+
 // The company's billing settings: its currency and one sales series.
 var facturacion = new EmpresaFacturacionService(store, adapter, autorizacion, null, new EmpresaService(store, adapter, autorizacion, null), store);
 var perfil = facturacion.NewDto(empresa);
