@@ -1,9 +1,19 @@
 using System;
+using System.Collections.Generic;
 using Ralrolio.Core.Application.Dto;
 using Ralrolio.Evolution.Application.Dto.Empresas;
+using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
+using Ralrolio.Evolution.Application.Dto.Facturacion.Compras;
+using Ralrolio.Evolution.Application.Dto.Maestros;
+using Ralrolio.Evolution.Domain.Business;
+using Ralrolio.Evolution.Domain.Entities.Clientes;
+using Ralrolio.Evolution.Domain.Entities.Facturacion;
+using Ralrolio.Evolution.Domain.Entities.Facturacion.Articulos;
 using Ralrolio.Evolution.Domain.Factories.Empresas;
 using Ralrolio.Evolution.Facturacion.Application.Authorization;
 using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Clientes;
+using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Compras;
+using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofertas;
 using Ralrolio.Evolution.Facturacion.Domain;
 using Ralrolio.Stubs;
 
@@ -44,4 +54,35 @@ foreach (var grupo in grupos.GetAllGrupoClienteByEmpresa(empresa))
 foreach (var r in rutas.GetAllRutaClienteByEmpresa(empresa))
 {
     Console.WriteLine("Ruta {0}: {1} - {2}", r.Id, r.Codigo, r.Descripcion);
+}
+
+// A purchase order saved with its goods receipt created: the receipt books the order's lines
+// into the warehouse's stock.
+var proveedor = new Proveedor { Codigo = "P01", Nombre = "Ferreteria Norte" };
+var serieCompras = new SerieComercial { Serie = "C", Descripcion = "Compras", Compras = true };
+var almacen = new Almacen { Codigo = "CEN", Nombre = "Central", Empresa = empresaEntity, PaquetesArticulos = new List<PaqueteArticulo>() };
+var tornillo = new Articulo { Codigo = "TOR", Descripcion = "Tornillo 4mm", Inventariable = true, Empresa = empresaEntity };
+store.SaveOrUpdate(proveedor);
+store.SaveOrUpdate(serieCompras);
+store.SaveOrUpdate(almacen);
+store.SaveOrUpdate(tornillo);
+
+var stock = new CalculoStockService(store);
+var recepciones = new RecepcionCompraService(store, adapter, autorizacion, null, new FacturaCompraService(store, adapter, autorizacion, null, stock), stock);
+var pedidos = new PedidoCompraService(store, adapter, autorizacion, null, recepciones, stock);
+var pedido = pedidos.NewDto();
+pedido.Empresa = empresa;
+pedido.SerieComercial = serieCompras.ProjectedAs<SerieComercialDto>(adapter);
+pedido.Codigo = pedidos.GetNextCodigo(empresa, pedido.SerieComercial).ToString();
+pedido.Proveedor = proveedor.ProjectedAs<ProveedorDto>(adapter);
+pedido.AlmacenDestino = almacen.ProjectedAs<AlmacenDto>(adapter);
+pedido.Lineas.Add(new LineaCicloCompraDto { Articulo = tornillo.ProjectedAs<ArticuloDto>(adapter), Almacen = pedido.AlmacenDestino, DescripcionArticulo = tornillo.Descripcion, Cantidad = 500, Precio = 0.04 });
+pedido.CrearRecepcionCompra = true;
+pedido = pedidos.Save(pedido);
+Console.WriteLine("Pedido de compra {0} a {1}: recepcion {2}", pedido.Codigo, pedido.Proveedor.Nombre, pedidos.GetCodigoRecepcionAsociada(pedido));
+
+var movimientos = new MovimientoStockService(store, adapter, autorizacion, null, stock);
+foreach (var paquete in movimientos.GetPaqueteArticulos(pedido.AlmacenDestino))
+{
+    Console.WriteLine("Stock en {0}: {1} - {2}, {3} unidades a {4}", almacen.Nombre, paquete.Articulo.Codigo, paquete.Articulo.Descripcion, paquete.Cantidad, paquete.Precio);
 }

@@ -22,7 +22,6 @@ using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Application.Dto.Clientes;
 using Ralrolio.Evolution.Facturacion.Application.Dto.Listados;
-using Ralrolio.Evolution.Domain.Entities.Facturacion.Articulos;
 using Ralrolio.Evolution.Domain.Entities.Maestros;
 
 namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Compras
@@ -212,18 +211,18 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
         public IList<PedidoCompraListadoDto> GetListadoPedidosCompras(EmpresaDto empresa, ProveedorDto proveedor, SerieComercialDto serie, EstadoCicloCompraDto estado, AlmacenDto almacenDestino, ArticuloDto articulo, string numeroCompra, DateTime? fechaCompraDesde, DateTime? fechaCompraHasta, DateTime? fechaRecepcionPrevistaDesde, DateTime? fechaRecepcionPrevistaHasta)
         {
             var result = new List<PedidoCompraListadoDto>();
-            // Orders whose date is missing always pass the date filters. A null bound makes its
-            // comparison false, so a null range bound excludes every order that has that date.
+            // Orders whose date is missing always pass the date filters. A null bound leaves that
+            // end of the range open.
             DirectSpecification<PedidoCompra> spec = new DirectSpecification<PedidoCompra>(
                 item => item.Empresa.Id == empresa.Id
                     && (string.IsNullOrEmpty(numeroCompra) || item.Codigo.CompareTo(numeroCompra) == 0)
-                    && (!item.FechaPedido.HasValue
+                    && (!item.FechaPedido.HasValue || !fechaCompraDesde.HasValue
                         || item.FechaPedido.Value >= fechaCompraDesde)
-                    && (!item.FechaPedido.HasValue
+                    && (!item.FechaPedido.HasValue || !fechaCompraHasta.HasValue
                         || item.FechaPedido.Value <= fechaCompraHasta)
-                    && (!item.FechaRecepcionPrevista.HasValue
+                    && (!item.FechaRecepcionPrevista.HasValue || !fechaRecepcionPrevistaDesde.HasValue
                         || item.FechaRecepcionPrevista.Value >= fechaRecepcionPrevistaDesde)
-                    && (!item.FechaRecepcionPrevista.HasValue
+                    && (!item.FechaRecepcionPrevista.HasValue || !fechaRecepcionPrevistaHasta.HasValue
                         || item.FechaRecepcionPrevista.Value <= fechaRecepcionPrevistaHasta)
                 );
             var query = RepositoryFactory.GetAllMatching<PedidoCompra>(spec);

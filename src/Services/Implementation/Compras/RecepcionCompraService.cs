@@ -189,7 +189,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
         /// </summary>
         private void DeleteFactura ( FacturaCompra factura )
         {            
-            this.DeleteReferencias(factura.Id);
+            this.FacturaCompraService.DeleteReferencias(factura.Id);
             RepositoryFactory.Delete<FacturaCompra>(factura.Id);
         }
         public override RecepcionCompraDto NewDto()
@@ -303,13 +303,12 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
             List<RecepcionCompraListadoDto> result = new List<RecepcionCompraListadoDto>();
 
             // The date bounds only filter receipts that have a reception date, so receipts with no
-            // date always pass. A null bound compared with a lifted operator evaluates to false,
-            // so a dated receipt is left out when either bound is null.
+            // date always pass. A null bound leaves that end of the range open.
             DirectSpecification<RecepcionCompra> specification = new DirectSpecification<RecepcionCompra>(item =>
                 item.Empresa.Id == empresa.Id &&
                 (string.IsNullOrEmpty(numeroRecepcion) ? true : item.Codigo.CompareTo(numeroRecepcion) == 0) &&
-                (!item.FechaRecepcion.HasValue || item.FechaRecepcion.Value >= fechaRecepcionDesde) &&
-                (!item.FechaRecepcion.HasValue || item.FechaRecepcion.Value <= fechaRecepcionHasta));
+                (!item.FechaRecepcion.HasValue || !fechaRecepcionDesde.HasValue || item.FechaRecepcion.Value >= fechaRecepcionDesde) &&
+                (!item.FechaRecepcion.HasValue || !fechaRecepcionHasta.HasValue || item.FechaRecepcion.Value <= fechaRecepcionHasta));
 
             var recepcionesCompra =
                     this.RepositoryFactory.GetAllMatching(specification);

@@ -14,7 +14,6 @@ using Ralrolio.Evolution.Domain.Entities.Facturacion;
 using Ralrolio.Evolution.Domain.Entities.Facturacion.Articulos;
 using Ralrolio.Evolution.Domain.Factories.Facturacion.Articulos;
 using Ralrolio.Evolution.Facturacion.Application.Services.Interfaces.Ofertas;
-using Ralrolio.Core.Infraestructure.CrossCutting.Dependency;
 using Ralrolio.Evolution.Domain.Validation.Facturacion.Articulos;
 
 namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofertas

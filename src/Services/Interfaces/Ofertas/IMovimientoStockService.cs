@@ -1,6 +1,5 @@
 using Ralrolio.Core.Application.Interfaces;
 using Ralrolio.Evolution.Application.Dto.Empresas;
-using Ralrolio.Evolution.Application.Dto.Maestros;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
 using Ralrolio.Core.Infraestructure.CrossCutting.Scope;
 using Ralrolio.Core.Infraestructure.CrossCutting.Dependency;

@@ -1,0 +1,6 @@
+namespace Ralrolio.Evolution.Application.Dto.Facturacion.Compras
+{
+    public class EstadoPedidoCompraDto : EstadoCicloCompraDto
+    {
+    }
+}

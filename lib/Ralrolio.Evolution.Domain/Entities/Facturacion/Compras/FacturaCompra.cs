@@ -1,0 +1,9 @@
+using System;
+
+namespace Ralrolio.Evolution.Domain.Entities.Facturacion.Compras
+{
+    public class FacturaCompra : CicloCompra
+    {
+        public DateTime? FechaFactura { get; set; }
+    }
+}
