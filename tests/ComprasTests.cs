@@ -381,6 +381,8 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(("P2 - Maderas Sur", "2 - Revisada", "D", "Almacen B"), (filaR.Proveedor, filaR.Estado, filaR.Serie, filaR.Almacen));
             Assert.Equal(servicio.Id + " - Linea", filaR.Lineas.Single().Articulo);
 
+            Assert.Equal("1.234,50", new PedidoCompraListadoDto { TotalPie = 1234.5 }.TotalPieToString);
+            Assert.Equal("1.234,50", new RecepcionCompraListadoDto { TotalPie = 1234.5 }.TotalPieToString);
         }
 
         private MovimientoStockDto Movimiento(string tipo, double cantidad, AlmacenDto origen = null, AlmacenDto destino = null, ArticuloDto articulo = null)

@@ -36,7 +36,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Dto.Listados
         /// Formats with es-ES regardless of the thread culture, so 1234.5 always renders as
         /// "1.234,50".
         /// </summary>
-        public string TotalPieToString => TotalPie.ToString("N", new System.Globalization.CultureInfo("es-ES"));
+        public string TotalPieToString => TotalPie.ToString("N2", new System.Globalization.CultureInfo("es-ES"));
         public List<LineaPedidoCompraListadoDto> Lineas { get => _lineas; set => _lineas = value; }
     }
 }

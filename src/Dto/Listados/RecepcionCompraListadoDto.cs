@@ -35,7 +35,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Dto.Listados
         /// <summary>
         /// Uses es-ES regardless of the thread culture, e.g. 1234.5 gives "1.234,50".
         /// </summary>
-        public string TotalPieToString => TotalPie.ToString("N", new System.Globalization.CultureInfo("es-ES"));
+        public string TotalPieToString => TotalPie.ToString("N2", new System.Globalization.CultureInfo("es-ES"));
         public List<LineaRecepcionCompraListadoDto> Lineas { get => _lineas; set => _lineas = value; }
     }
 }
