@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ralrolio.Core.Application.Dto;
 using Ralrolio.Core.Application.Exceptions;
+using Ralrolio.Core.Domain.Entities.Base;
 using Ralrolio.Evolution.Application.Dto.Clientes;
 using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
@@ -53,13 +54,13 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             otraEmpresa = e.NuevaEmpresa("002");
             proveedor = Guardar<ProveedorDto>(new Proveedor { Codigo = "P1", Nombre = "Ferreteria Norte" });
             serie = NuevaSerie("C");
-            almacenA = NuevoAlmacen("A", empresa);
-            almacenB = NuevoAlmacen("B", empresa);
+            almacenA = NuevoAlmacen("A");
+            almacenB = NuevoAlmacen("B");
             tornillo = Guardar<ArticuloDto>(new Articulo { Codigo = "T", Descripcion = "Tornillo", Inventariable = true, Empresa = EmpresaDe(empresa) });
             servicio = Guardar<ArticuloDto>(new Articulo { Codigo = "S", Descripcion = "Servicio", Empresa = EmpresaDe(empresa) });
         }
 
-        private T Guardar<T>(Ralrolio.Core.Domain.Entities.Base.Entity entity)
+        private T Guardar<T>(Entity entity)
         {
             e.Store.SaveOrUpdate(entity);
             return entity.ProjectedAs<T>(e.Adapter);
@@ -69,7 +70,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
 
         private SerieComercialDto NuevaSerie(string codigo) => Guardar<SerieComercialDto>(new SerieComercial { Serie = codigo, Compras = true });
 
-        private AlmacenDto NuevoAlmacen(string codigo, EmpresaDto de) => Guardar<AlmacenDto>(new Almacen { Codigo = codigo, Nombre = "Almacen " + codigo, Empresa = EmpresaDe(de), PaquetesArticulos = new List<PaqueteArticulo>() });
+        private AlmacenDto NuevoAlmacen(string codigo) => Guardar<AlmacenDto>(new Almacen { Codigo = codigo, Nombre = "Almacen " + codigo, Empresa = EmpresaDe(empresa), PaquetesArticulos = new List<PaqueteArticulo>() });
 
         private T Documento<T>(T dto, string codigo, double cantidad, ArticuloDto articulo = null) where T : CicloCompraDto
         {
