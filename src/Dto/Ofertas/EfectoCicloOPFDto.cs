@@ -1,5 +1,4 @@
 using Ralrolio.Core.Application.Dto.Base;
-using Ralrolio.Core.Domain.Entities;
 using Ralrolio.Evolution.Facturacion.Domain.Entities.Ofertas;
 
 namespace Ralrolio.Evolution.Facturacion.Application.Dto.Ofertas

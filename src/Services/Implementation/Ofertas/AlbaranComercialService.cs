@@ -11,7 +11,6 @@ using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Ventas;
 using Ralrolio.Evolution.Application.Dto.Maestros;
-using Ralrolio.Evolution.Application.Services.Interfaces.Facturacion.Ventas;
 using Ralrolio.Evolution.Domain.Business.Interfaces;
 using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Domain.Entities.Empresas;
@@ -148,13 +147,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             obj.TipoOperacionVentaIVA = null;
             obj.ViaEnvio = null;
 
-            // Each line's delivered quantity is added to the linked order line's served quantity,
-            // and then the link is cleared. This runs before the base delete so the order lines no
-            // longer reference the deleted lines. A line with no linked order line makes
-            // LineaPedidoAsociada null here.
-            foreach (LineaAlbaran lineaAlbaran in obj.Lineas)
+            // Each line's delivered quantity is given back: it is subtracted from the linked order
+            // line's served quantity, and then the link is cleared. This runs before the base delete
+            // so the order lines no longer reference the deleted lines. Lines with no linked order
+            // line are passed over.
+            foreach (LineaAlbaran lineaAlbaran in obj.Lineas.Where(l => l.LineaPedidoAsociada != null))
             {
-                lineaAlbaran.LineaPedidoAsociada.CantidadServida += lineaAlbaran.CantidadEntregada;
+                lineaAlbaran.LineaPedidoAsociada.CantidadServida -= lineaAlbaran.CantidadEntregada;
                 RepositoryFactory.SaveOrUpdate(lineaAlbaran.LineaPedidoAsociada);
                 lineaAlbaran.LineaPedidoAsociada = null;
             }

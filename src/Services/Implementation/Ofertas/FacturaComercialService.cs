@@ -7,9 +7,7 @@ using Ralrolio.Core.Application;
 using Ralrolio.Core.Application.Authorization.Interfaces;
 using Ralrolio.Core.Application.Dto;
 using Ralrolio.Core.Domain;
-using Ralrolio.Core.Domain.Query;
 using Ralrolio.Core.Domain.Specification;
-using Ralrolio.Core.Infraestructure.Validation;
 using Ralrolio.Evolution.Application.Dto.Clientes;
 using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
@@ -88,8 +86,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 				facturaComercial.Notas.Clear();
 			}
 
-			// Lines are appended to whatever Lineas already holds. For an existing invoice, the
-			// loaded lines stay and the mapped ones are added after them.
+			// Lines are replaced as a whole: any line that is not in the DTO is removed.
+			facturaComercial.Lineas.Clear();
 			foreach (LineaFacturaDto x in dto.Lineas)
 			{
 				var z = LineaFacturaEntityFromDto(x);
@@ -144,10 +142,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 		/// </summary>
 		public override MonedaDto GetMonedaPorDefecto(EmpresaDto empresa)
 		{
-			var spec1 = new DirectSpecification<Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
+			var spec1 = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
 				x => (x.Empresa.Id==empresa.Id));
 
-			var response= RepositoryFactory.GetAllMatching<Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(spec1).Select(c => c.Moneda).FirstOrDefault();
+			var response= RepositoryFactory.GetAllMatching<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(spec1).Select(c => c.Moneda).FirstOrDefault();
 
 			return response != null ? response.ProjectedAs<MonedaDto>(TypeAdapter) : RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Maestros.Moneda>(1).ProjectedAs<MonedaDto>(TypeAdapter);
 		}
@@ -174,7 +172,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 			}
 			if ((result == null)&&(empresa!=null))
 			{
-				var spec1 = new DirectSpecification<Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(x=>x.Empresa.Id == empresa.Id);
+				var spec1 = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(x=>x.Empresa.Id == empresa.Id);
 
 				var series = RepositoryFactory.GetAllMatching(spec1).Select(c => c.SeriesComerciales).FirstOrDefault();
 
@@ -254,7 +252,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 		public override IList<SerieComercialDto> GetSeriesComerciales(EmpresaDto empresa)
 		{
-			var spec0 = new DirectSpecification<Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
+			var spec0 = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
 					x => (x.Empresa.Id == empresa.Id));
 
 			var response2 = RepositoryFactory.GetAllMatching(spec0).Select(

@@ -1,4 +1,3 @@
-using Ralrolio.Core.Application.Interfaces;
 using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Ventas;

@@ -1,0 +1,11 @@
+using Ralrolio.Core.Application.Dto.Base;
+
+namespace Ralrolio.Evolution.Application.Dto.Facturacion.Ventas
+{
+    public class AlbaranComercialListDto : BaseDto
+    {
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+        public string ClienteNombre { get; set; }
+    }
+}

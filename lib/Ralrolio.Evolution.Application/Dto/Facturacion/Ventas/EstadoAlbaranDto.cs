@@ -1,0 +1,10 @@
+using Ralrolio.Core.Application.Dto.Base;
+
+namespace Ralrolio.Evolution.Application.Dto.Facturacion.Ventas
+{
+    public class EstadoAlbaranDto : BaseDto
+    {
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Ralrolio.Core.Application.Dto.Base;
+
+namespace Ralrolio.Evolution.Application.Dto.Maestros
+{
+    public class IGICDto : BaseDto
+    {
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+        public double Porcentaje { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Ralrolio.Core.Domain.Entities.Base;
+
+namespace Ralrolio.Evolution.Domain.Entities.Facturacion.Ventas
+{
+    public class TipoDocumento : Entity
+    {
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Ralrolio.Core.Domain.Entities.Base;
+
+namespace Ralrolio.Evolution.Domain.Entities.Maestros
+{
+    public class IVA : Entity
+    {
+        public string Codigo { get; set; }
+        public string Descripcion { get; set; }
+        public double Porcentaje { get; set; }
+    }
+}
