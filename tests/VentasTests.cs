@@ -16,6 +16,7 @@ using Ralrolio.Evolution.Domain.Entities.Facturacion.Ventas;
 using Ralrolio.Evolution.Domain.Entities.Maestros;
 using Ralrolio.Evolution.Facturacion.Application.Dto.Ofertas;
 using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofertas;
+using Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion;
 using Ralrolio.Evolution.Facturacion.Domain.Entities.Ofertas;
 using Ralrolio.Evolution.Facturacion.Domain.Factories.Facturacion;
 using Xunit;
@@ -120,22 +121,315 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             return oferta;
         }
 
-        [Fact]
-        public void Ciclo_completo()
+        private PedidoComercialDto NuevoPedido(string codigo = "1")
         {
+            var pedido = pedidos.NewDto();
+            Cabecera(pedido, codigo);
+            pedido.Lineas.Add(Linea(pedidos.NewLineaPedido(), 2, 50));
+            pedido.Lineas.Add(Linea(pedidos.NewLineaPedido(), 1, 100, true));
+            return pedido;
+        }
+
+        private AlbaranComercialDto NuevoAlbaran(string codigo = "1", double cantidad = 2)
+        {
+            var albaran = albaranes.NewDto();
+            Cabecera(albaran, codigo);
+            albaran.Lineas.Add(Linea(albaranes.NewLineaAlbaran(), cantidad, 50));
+            return albaran;
+        }
+
+        private FacturaComercialDto NuevaFactura(string codigo = "1")
+        {
+            var factura = facturas.NewDto();
+            Cabecera(factura, codigo);
+            factura.Lineas.Add(Linea(facturas.NewLineaFactura(), 2, 50));
+            factura.Lineas.Add(Linea(facturas.NewLineaFactura(), 1, 100, true));
+            return factura;
+        }
+
+        private static void PieDe228(PieCicloOPFDto pie)
+        {
+            Assert.Equal(new[] { (7.0, 100.0, 7.0), (21.0, 100.0, 21.0) }, pie.PieImporte.Select(i => (i.Porcentaje, i.BaseImponible, i.Cuota)));
+            Assert.Empty(pie.PieRetencion);
+            Assert.Equal(228, pie.TotalPie);
+        }
+
+        private double Stock()
+        {
+            return e.Store.GetById<Almacen>(almacen.Id).PaquetesArticulos.Single().Cantidad;
+        }
+
+        [Fact]
+        public void Una_oferta_se_guarda_con_su_pie_su_revision_y_se_clona()
+        {
+            var nueva = ofertas.NewDto();
+            Assert.Equal(1, nueva.Estado.Id);
+            var oferta = NuevaOferta();
+            oferta.GenerarRevision = true;
+
+            oferta = ofertas.Save(oferta);
+
+            PieDe228(oferta.Pie);
+            Assert.Equal(4, oferta.Notas.Count);
+            Assert.Equal(new[] { 100.0, 100.0 }, oferta.Lineas.Select(l => l.Importe));
+            Assert.All(oferta.Lineas, l => Assert.Equal(4, l.Notas.Count));
+            var revision = e.Store.GetById<OfertaComercial>(oferta.Id).Revisiones.Single();
+            Assert.Equal(("1", 2), (revision.Codigo, revision.Lineas.Count));
+            var clon = ofertas.Clone(oferta.Id);
+            Assert.True(clon.IsNew);
+            Assert.Equal(("1", empresa.Id, 2, 4), (clon.Codigo, clon.Empresa.Id, clon.Lineas.Count, clon.Notas.Count));
+            Assert.All(clon.Lineas, l => Assert.True(l.IsNew));
+            // The revision has no company, so only the offer itself is the company's.
+            Assert.Equal("1", ofertas.GetAllOfertasComercialesByEmpresa(empresa).Single().Codigo);
+        }
+
+        [Fact]
+        public void Una_oferta_editada_cambia_sus_lineas_y_su_pie()
+        {
+            var oferta = ofertas.Save(NuevaOferta());
+            var pieId = oferta.Pie.Id;
+            oferta.Lineas.RemoveAt(1);
+            oferta.Lineas[0].Cantidad = 4;
+            oferta.Lineas.Add(Linea(ofertas.NewLineaOferta(), 1, 10));
+            oferta.Lineas[1].IVA = null;
+
+            oferta = ofertas.Save(oferta);
+
+            Assert.Equal(2, e.Store.GetById<OfertaComercial>(oferta.Id).Lineas.Count);
+            Assert.Equal(2, e.Store.GetAll<LineaOferta>().Count());
+            // A line with neither IVA nor IGIC is taxed at 0.
+            Assert.Equal(new[] { (0.0, 10.0, 0.0), (21.0, 200.0, 42.0) }, oferta.Pie.PieImporte.Select(i => (i.Porcentaje, i.BaseImponible, i.Cuota)));
+            Assert.Equal((pieId, 252.0), (oferta.Pie.Id, oferta.Pie.TotalPie));
+        }
+
+        [Fact]
+        public void La_oferta_responde_sus_consultas()
+        {
+            var facturacion = e.Store.GetAll<EmpresaFacturacion>().Single();
+            facturacion.Moneda = new Moneda { Codigo = "USD" };
+            Guardar(facturacion);
+            var otra = e.NuevaEmpresa("002");
+            Assert.Equal(1, ofertas.GetNextCodigo(empresa, serie));
+            foreach (var codigo in new[] { "7", "12", "A3" })
+            {
+                ofertas.Save(NuevaOferta(codigo));
+            }
+
+            Assert.Equal(13, ofertas.GetNextCodigo(empresa, serie));
+            Assert.Equal("USD", ofertas.GetMonedaPorDefecto(empresa).Codigo);
+            Assert.Equal("EUR", ofertas.GetMonedaPorDefecto(otra).Codigo);
+            Assert.Equal("O", ofertas.GetTiposNota().Single().Codigo);
+            Assert.Equal("V", ofertas.GetSeriesComerciales(empresa).Single().Serie);
+            Assert.Empty(ofertas.GetSeriesComerciales(otra));
+            Assert.Equal(1, ofertas.GetEstados().Single().Id);
+            var pedido = ofertas.NewPedido(empresa);
+            Assert.Equal((true, empresa.Id), (pedido.IsNew, pedido.Empresa.Id));
+            var oferta = NuevaOferta();
+            oferta.Lineas.Add(Linea(ofertas.NewLineaOferta(), 1, 10));
+            oferta.Lineas[2].IVA = null;
+            Assert.Equal(238, ofertas.CalculatePie(oferta).TotalPie);
+        }
+
+        [Fact]
+        public void La_serie_por_defecto_es_la_de_la_ultima_oferta_del_cliente_la_predeterminada_o_la_ultima_de_la_empresa()
+        {
+            var otra = e.NuevaEmpresa("002");
+            var w = Guardar(new SerieComercial { Serie = "W", Ventas = true }).ProjectedAs<SerieComercialDto>();
+            Assert.Null(ofertas.GetSerieComercialByDefault(cliente, otra));
+            Assert.Equal("V", ofertas.GetSerieComercialByDefault(cliente, empresa).Serie);
+            var oferta = NuevaOferta();
+            oferta.Empresa = otra;
+            oferta.SerieComercial = w;
+            ofertas.Save(oferta);
+
+            Assert.Equal("W", ofertas.GetSerieComercialByDefault(cliente, empresa).Serie);
+            Assert.Equal("W", ofertas.GetSerieComercialByDefault(null, otra).Serie);
+        }
+
+        [Fact]
+        public void Una_oferta_con_CrearPedido_da_un_pedido()
+        {
+            pedidos.Save(NuevoPedido("4"));
+            var oferta = NuevaOferta();
+            oferta.CrearPedido = true;
+
+            oferta = ofertas.Save(oferta);
+
+            var pedido = pedidos.GetById(e.Store.GetById<OfertaComercial>(oferta.Id).Pedido.Id);
+            Assert.Equal(("5", 1, cliente.Id, serie.Id, empresa.Id), (pedido.Codigo, pedido.Estado.Id, pedido.Cliente.Id, pedido.SerieComercial.Id, pedido.Empresa.Id));
+            Assert.Equal(new[] { "P", "A" }, pedido.Notas.Select(n => n.Tipo.Codigo));
+            Assert.Equal(new[] { 2.0, 1.0 }, pedido.Lineas.Select(l => l.Cantidad));
+            Assert.All(pedido.Lineas, l => Assert.Equal(new[] { "P", "A" }, l.Notas.Select(n => n.Tipo.Codigo)));
+            // The order lines carry no tax over from the offer, so the footer is the bare amounts.
+            Assert.Equal(200, pedido.Pie.TotalPie);
+        }
+
+        [Fact]
+        public void Un_pedido_se_guarda_se_clona_se_lista_y_se_borra()
+        {
+            var nuevo = pedidos.NewDto();
+            Assert.Equal((1, true), (nuevo.Estado.Id, nuevo.FechaOferta.HasValue));
+            Assert.True(pedidos.NewAlbaran().IsNew);
+            var pedido = pedidos.Save(NuevoPedido());
+            PieDe228(pedido.Pie);
+            Assert.Equal((4, 2), (pedido.Notas.Count, pedido.Lineas.Count));
+            var clon = pedidos.Clone(pedido.Id);
+            Assert.Equal((true, "1", 2), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
+            var fila = pedidos.GetAllPedidosComercialesByEmpresa(empresa).Single();
+            Assert.Equal(("C01 - Acme", "V", "1"), (fila.Cliente, fila.SerieComercial, fila.Codigo));
+            var linea = pedidos.CopyLineaPedidoToAlbaran(pedido.Lineas[0]);
+            Assert.Same(pedido.Lineas[0], linea.LineaPedidoAsociada);
+            Assert.Equal((2.0, articulo.Id, almacen.Id), (linea.Cantidad, linea.Articulo.Id, linea.AlmacenSalida.Id));
+            Assert.Equal(new[] { "A", "F" }, linea.Notas.Select(n => n.Tipo.Codigo));
             var oferta = NuevaOferta();
             oferta.CrearPedido = true;
             oferta = ofertas.Save(oferta);
-            var pedido = pedidos.GetById(e.Store.GetById<OfertaComercial>(oferta.Id).Pedido.Id);
+            var deOferta = e.Store.GetById<OfertaComercial>(oferta.Id).Pedido.Id;
+
+            pedidos.Delete(deOferta);
+
+            Assert.Null(e.Store.GetById<OfertaComercial>(oferta.Id).Pedido);
+            Assert.Null(e.Store.GetById<PedidoComercial>(deOferta));
+        }
+
+        [Fact]
+        public void Un_pedido_con_CrearAlbaran_da_un_albaran_servido()
+        {
+            albaranes.Save(NuevoAlbaran("8"));
+            var pedido = NuevoPedido();
+            pedido.CrearAlbaran = true;
+
+            pedido = pedidos.Save(pedido);
+
+            var entidad = e.Store.GetById<PedidoComercial>(pedido.Id);
+            var albaran = albaranes.GetById(entidad.Albaran.Id);
+            Assert.Equal(("9", cliente.Id, serie.Id, empresa.Id), (albaran.Codigo, albaran.Cliente.Id, albaran.SerieComercial.Id, albaran.Empresa.Id));
+            Assert.Equal(new[] { "A", "F" }, albaran.Notas.Select(n => n.Tipo.Codigo));
+            Assert.Equal(new[] { 2.0, 1.0 }, albaran.Lineas.Select(l => l.CantidadEntregada));
+            Assert.Equal(pedido.Lineas.Select(l => l.Id), albaran.Lineas.Select(l => l.LineaPedidoAsociada.Id));
+            Assert.Equal(new[] { 2.0, 1.0 }, entidad.Lineas.Select(l => l.CantidadServida));
+            PieDe228(albaran.Pie);
+        }
+
+        [Fact]
+        public void Un_albaran_saca_el_stock_de_sus_lineas_y_al_editarlo_devuelve_antes_el_guardado()
+        {
+            var nuevo = albaranes.NewDto();
+            Assert.Equal((1, true), (nuevo.Estado.Id, nuevo.FechaEntregaAlbaran.HasValue));
+            var albaran = albaranes.Save(NuevoAlbaran(cantidad: 5));
+            Assert.Equal(-5, Stock());
+            albaran.Lineas[0].Cantidad = 7;
+
+            albaranes.Save(albaran);
+
+            Assert.Equal(-7, Stock());
+        }
+
+        [Fact]
+        public void Un_albaran_con_CrearFactura_da_una_factura()
+        {
+            facturas.Save(NuevaFactura("2"));
+            var albaran = NuevoAlbaran();
+            albaran.CrearFactura = true;
+
+            albaran = albaranes.Save(albaran);
+
+            var factura = facturas.GetById(e.Store.GetById<AlbaranComercial>(albaran.Id).Factura.Id);
+            Assert.Equal(("3", 1, cliente.Id, serie.Id, empresa.Id), (factura.Codigo, factura.Estado.Id, factura.Cliente.Id, factura.SerieComercial.Id, factura.Empresa.Id));
+            Assert.Equal("F", factura.Notas.Single().Tipo.Codigo);
+            Assert.Equal((2.0, "F"), (factura.Lineas.Single().Cantidad, factura.Lineas.Single().Notas.Single().Tipo.Codigo));
+            Assert.Equal(100, factura.Pie.TotalPie);
+        }
+
+        [Fact]
+        public void Al_borrar_un_albaran_el_pedido_recupera_lo_servido()
+        {
+            var pedido = NuevoPedido();
             pedido.CrearAlbaran = true;
             pedido = pedidos.Save(pedido);
-            var albaran = albaranes.GetById(e.Store.GetById<PedidoComercial>(pedido.Id).Albaran.Id);
-            albaran.CrearFactura = true;
-            albaran = albaranes.Save(albaran);
-            var factura = facturas.GetById(e.Store.GetById<AlbaranComercial>(albaran.Id).Factura.Id);
+            var albaranId = e.Store.GetById<PedidoComercial>(pedido.Id).Albaran.Id;
+
+            albaranes.Delete(albaranId);
+
+            var entidad = e.Store.GetById<PedidoComercial>(pedido.Id);
+            Assert.Null(entidad.Albaran);
+            Assert.All(entidad.Lineas, l => Assert.Equal(0, l.CantidadServida));
+            Assert.Null(e.Store.GetById<AlbaranComercial>(albaranId));
+        }
+
+        [Fact]
+        public void Un_albaran_sin_pedido_se_clona_se_lista_y_se_borra()
+        {
+            Assert.Equal(1, albaranes.NewFactura().Estado.Id);
+            var albaran = albaranes.Save(NuevoAlbaran());
+            var clon = albaranes.Clone(albaran.Id);
+            Assert.Equal((true, "1", 1), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
+            Assert.Equal("1", albaranes.GetAllAlbaranesComercialesByEmpresa(empresa).Single().Codigo);
+            Assert.Equal("Central", albaranes.GetAlmacenes(empresa).Single().Nombre);
+            pedidos.Save(NuevoPedido());
+            Assert.Equal("1", albaranes.GetPedidosPorCliente(cliente).Single().Codigo);
+
+            albaranes.Delete(albaran.Id);
+
+            Assert.Null(e.Store.GetById<AlbaranComercial>(albaran.Id));
+        }
+
+        [Fact]
+        public void Una_factura_editada_guarda_cada_linea_una_vez()
+        {
+            var nueva = facturas.NewDto();
+            Assert.Equal((1, true), (nueva.Estado.Id, nueva.FechaOferta.HasValue));
+            var factura = facturas.Save(NuevaFactura());
+            PieDe228(factura.Pie);
+
+            factura = facturas.Save(factura);
+
             Assert.Equal(2, factura.Lineas.Count);
-            var listado = pedidos.GetListadoPedidosComerciales(empresa, null, null, null, null, null, DateTime.MinValue, DateTime.MaxValue, null, null, DateTime.MinValue, DateTime.MaxValue);
-            Assert.Equal(200, listado.Single().TotalPie);
+            Assert.Equal(2, e.Store.GetAll<LineaFactura>().Count());
+            var clon = facturas.Clone(factura.Id);
+            Assert.Equal((true, "1", 2), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
+            Assert.Equal(1, facturas.GetEstados().Single().Id);
+            Assert.Equal("1", facturas.GetAllFacturasComercialesByEmpresa(empresa).Single().Codigo);
+            pedidos.Save(NuevoPedido("6"));
+            Assert.Equal("6", facturas.GetPedidosPorCliente(cliente).Single().Codigo);
+
+            facturas.Delete(factura.Id);
+
+            Assert.Empty(facturas.GetAllFacturasComercialesByEmpresa(empresa));
+        }
+
+        [Fact]
+        public void El_efecto_se_muestra_como_codigo_y_descripcion()
+        {
+            var efecto = new EfectoCicloOPF { Codigo = "T", Descripcion = "Transferencia" }.ProjectedAs<EfectoCicloOPFDto>(e.Adapter);
+
+            Assert.Equal("T - Transferencia", efecto.ToString());
+        }
+
+        [Fact]
+        public void Un_documento_sin_cliente_sin_serie_o_con_una_linea_sin_articulo_no_se_guarda()
+        {
+            var oferta = NuevaOferta();
+            oferta.Cliente = null;
+            var pedido = NuevoPedido();
+            pedido.SerieComercial = null;
+            var factura = NuevaFactura();
+            factura.Lineas[1].Articulo = null;
+
+            Assert.Throws<ValidationException>(() => ofertas.Save(oferta));
+            Assert.Throws<ValidationException>(() => pedidos.Save(pedido));
+            Assert.Throws<ValidationException>(() => facturas.Save(factura));
+
+            Assert.Empty(e.Store.GetAll<CicloOPF>());
+        }
+
+        [Fact]
+        public void Sin_permiso_no_se_guarda_una_oferta()
+        {
+            var sinPermisos = new OfertaComercialService(e.Store, e.Adapter, new Ralrolio.Stubs.AuthorizationManagerStandIn("AccesoOfertaComercial"), null, null, pedidos);
+
+            Assert.Throws<Ralrolio.Core.Domain.Exceptions.UnauthorizedException>(() => sinPermisos.Save(NuevaOferta()));
+            Assert.Empty(sinPermisos.GetAll());
         }
     }
 }
