@@ -37,6 +37,13 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         private readonly IVADto iva;
         private readonly IGICDto igic;
         private readonly TipoNotaDto[] tipos;
+        private readonly ClienteDto cliente2;
+        private readonly SerieComercialDto serieW;
+        private readonly ArticuloDto articulo2;
+        private readonly AlmacenDto almacen2;
+        private static readonly DateTime Enero = new DateTime(2024, 1, 10);
+        private static readonly DateTime Febrero = new DateTime(2024, 2, 1);
+        private static readonly DateTime Marzo = new DateTime(2024, 3, 10);
         private readonly FacturaComercialService facturas;
         private readonly AlbaranComercialService albaranes;
         private readonly PedidoComercialService pedidos;
@@ -64,6 +71,11 @@ namespace Ralrolio.Evolution.Facturacion.Tests
                 Guardar(new TipoNota { Codigo = "A", AplicarEnPedido = true, AplicarEnAlbaran = true }),
                 Guardar(new TipoNota { Codigo = "F", AplicarEnAlbaran = true, AplicarEnFactura = true }),
             }.Select(t => t.ProjectedAs<TipoNotaDto>()).ToArray();
+            // A second client, series, article (with no family) and warehouse, for the reports.
+            cliente2 = Guardar(new Cliente { Codigo = "C02", Nombre = "Bolt" }).ProjectedAs<ClienteDto>();
+            serieW = Guardar(new SerieComercial { Serie = "W", Ventas = true }).ProjectedAs<SerieComercialDto>();
+            articulo2 = Guardar(new Articulo { Codigo = "A2", Descripcion = "Tuerca", Empresa = facturacion.Empresa }).ProjectedAs<ArticuloDto>();
+            almacen2 = Guardar(new Almacen { Codigo = "NO", Nombre = "Norte", Empresa = facturacion.Empresa }).ProjectedAs<AlmacenDto>();
             var stock = new CalculoStockService(e.Store);
             facturas = new FacturaComercialService(e.Store, e.Adapter, e.Autorizacion, null, stock);
             albaranes = new AlbaranComercialService(e.Store, e.Adapter, e.Autorizacion, null, stock, facturas);
@@ -157,6 +169,16 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         private double Stock()
         {
             return e.Store.GetById<Almacen>(almacen.Id).PaquetesArticulos.Single().Cantidad;
+        }
+
+        private void Segundo(CicloOPFDto dto, LineaCicloOPFDto linea)
+        {
+            dto.Cliente = cliente2;
+            dto.SerieComercial = serieW;
+            dto.Codigo = "2";
+            linea.Articulo = articulo2;
+            linea.AlmacenSalida = almacen2;
+            linea.IVA = null;
         }
 
         [Fact]
@@ -365,7 +387,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             var clon = albaranes.Clone(albaran.Id);
             Assert.Equal((true, "1", 1), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
             Assert.Equal("1", albaranes.GetAllAlbaranesComercialesByEmpresa(empresa).Single().Codigo);
-            Assert.Equal("Central", albaranes.GetAlmacenes(empresa).Single().Nombre);
+            Assert.Equal(new[] { "Central", "Norte" }, albaranes.GetAlmacenes(empresa).Select(a => a.Nombre));
             pedidos.Save(NuevoPedido());
             Assert.Equal("1", albaranes.GetPedidosPorCliente(cliente).Single().Codigo);
 
@@ -430,6 +452,138 @@ namespace Ralrolio.Evolution.Facturacion.Tests
 
             Assert.Throws<Ralrolio.Core.Domain.Exceptions.UnauthorizedException>(() => sinPermisos.Save(NuevaOferta()));
             Assert.Empty(sinPermisos.GetAll());
+        }
+        [Fact]
+        public void El_listado_de_ofertas_filtra_por_cliente_serie_numero_y_fecha()
+        {
+            var uno = NuevaOferta();
+            uno.FechaOferta = Enero;
+            ofertas.Save(uno);
+            var dos = NuevaOferta();
+            dos.FechaOferta = Marzo;
+            Segundo(dos, dos.Lineas[0]);
+            ofertas.Save(dos);
+            string[] Listado(ClienteDto c = null, SerieComercialDto s = null, string n = null, DateTime? desde = null) =>
+                ofertas.GetListadoOfertasComerciales(empresa, c, s, n, desde ?? DateTime.MinValue, DateTime.MaxValue).Select(o => o.Codigo).ToArray();
+
+            Assert.Equal(new[] { "1", "2" }, Listado());
+            Assert.Equal(new[] { "1" }, Listado(c: cliente));
+            Assert.Equal(new[] { "2" }, Listado(s: serieW));
+            Assert.Equal(new[] { "2" }, Listado(n: "2"));
+            Assert.Equal(new[] { "2" }, Listado(desde: Febrero));
+            var fila = ofertas.GetListadoOfertasComerciales(empresa, cliente, null, null, DateTime.MinValue, DateTime.MaxValue).Single();
+            Assert.Equal(("C01 - Acme", "V", articulo.Id + " - Tornillo", 100.0), (fila.Cliente, fila.SerieComercial, fila.Lineas[0].Articulo, fila.Lineas[0].Importe));
+        }
+
+        [Fact]
+        public void El_listado_de_pedidos_filtra_por_cada_campo_y_da_el_total()
+        {
+            var representante = Guardar(new RepresentanteComercial { Codigo = "R", Nombre = "Rosa" }).ProjectedAs<RepresentanteComercialDto>();
+            var familia = e.Store.GetById<Familia>(1).ProjectedAs<FamiliaDto>();
+            var uno = NuevoPedido();
+            uno.FechaOferta = uno.FechaExpedicion = Enero;
+            uno.Representante3 = representante;
+            pedidos.Save(uno);
+            var dos = NuevoPedido();
+            dos.FechaOferta = dos.FechaExpedicion = Marzo;
+            dos.Estado = Guardar(new EstadoPedido { Codigo = "2" }).ProjectedAs<EstadoPedidoDto>();
+            Segundo(dos, dos.Lineas[0]);
+            dos.Lineas.RemoveAt(1);
+            pedidos.Save(dos);
+            string[] Listado(ClienteDto c = null, SerieComercialDto s = null, EstadoPedidoDto estado = null, string n = null, ArticuloDto a = null, DateTime? expedicion = null, FamiliaDto f = null, RepresentanteComercialDto r = null, DateTime? pedido = null) =>
+                pedidos.GetListadoPedidosComerciales(empresa, c, s, estado, n, a, expedicion ?? DateTime.MinValue, DateTime.MaxValue, f, r, DateTime.MinValue, pedido ?? DateTime.MaxValue).Select(p => p.Codigo).ToArray();
+
+            Assert.Equal(new[] { "1", "2" }, Listado());
+            Assert.Equal(new[] { "2" }, Listado(c: cliente2));
+            Assert.Equal(new[] { "1" }, Listado(s: serie));
+            Assert.Equal(new[] { "2" }, Listado(estado: dos.Estado));
+            Assert.Equal(new[] { "1" }, Listado(n: "1"));
+            Assert.Equal(new[] { "2" }, Listado(a: articulo2));
+            Assert.Equal(new[] { "1" }, Listado(f: familia));
+            Assert.Equal(new[] { "1" }, Listado(r: representante));
+            Assert.Equal(new[] { "2" }, Listado(expedicion: Febrero));
+            Assert.Equal(new[] { "1" }, Listado(pedido: Febrero));
+            var fila = pedidos.GetListadoPedidosComerciales(empresa, cliente, null, null, null, null, DateTime.MinValue, DateTime.MaxValue, null, null, DateTime.MinValue, DateTime.MaxValue).Single();
+            Assert.Equal(("C01 - Acme", "V", Enero, 228.0), (fila.Cliente, fila.SerieComercial, fila.FechaPedido.Value, fila.TotalPie));
+            Assert.StartsWith("228,", fila.TotalPieToString);
+            Assert.Equal((articulo.Id + " - Tornillo", "Central", 100.0), (fila.Lineas[0].Articulo, fila.Lineas[0].Almacen, fila.Lineas[0].Importe));
+        }
+
+        [Fact]
+        public void El_listado_de_albaranes_filtra_por_cliente_serie_numero_fecha_y_articulo()
+        {
+            var uno = NuevoAlbaran();
+            uno.FechaOferta = Enero;
+            albaranes.Save(uno);
+            var dos = NuevoAlbaran();
+            dos.FechaOferta = Marzo;
+            Segundo(dos, dos.Lineas[0]);
+            albaranes.Save(dos);
+            string[] Listado(ClienteDto c = null, SerieComercialDto s = null, string n = null, DateTime? desde = null) =>
+                albaranes.GetListadoAlbaranesComerciales(empresa, c, s, n, desde ?? DateTime.MinValue, DateTime.MaxValue, null).Select(a => a.Codigo).ToArray();
+
+            Assert.Equal(new[] { "1", "2" }, Listado());
+            Assert.Equal(new[] { "1" }, Listado(c: cliente));
+            Assert.Equal(new[] { "2" }, Listado(s: serieW));
+            Assert.Equal(new[] { "2" }, Listado(n: "2"));
+            Assert.Equal(new[] { "2" }, Listado(desde: Febrero));
+            // A note none of whose lines hold the article is still listed, with no lines.
+            var porArticulo = albaranes.GetListadoAlbaranesComerciales(empresa, null, null, null, DateTime.MinValue, DateTime.MaxValue, articulo2);
+            Assert.Equal(new[] { 0, 1 }, porArticulo.Select(a => a.Lineas.Count));
+            Assert.Equal(("C02 - Bolt", "W", articulo2.Id + " - Tornillo"), (porArticulo[1].Cliente, porArticulo[1].SerieComercial, porArticulo[1].Lineas[0].Articulo));
+        }
+
+        [Fact]
+        public void El_listado_de_lineas_de_albaran_filtra_por_rangos_y_da_lo_pendiente()
+        {
+            var uno = NuevoAlbaran(cantidad: 5);
+            uno.FechaEntrega = Enero;
+            uno.Lineas[0].Precio = 10;
+            uno.Lineas[0].CantidadEntregada = 2;
+            albaranes.Save(uno);
+            var dos = NuevoAlbaran(cantidad: 10);
+            dos.FechaEntrega = Marzo;
+            dos.Lineas[0].Precio = 30;
+            Segundo(dos, dos.Lineas[0]);
+            albaranes.Save(dos);
+            string[] Listado(ClienteDto c = null, SerieComercialDto s = null, string desde = null, string hasta = null, ArticuloDto a = null, double importeDesde = 0, int pendienteHasta = 0, DateTime? fechaDesde = null, AlmacenDto al = null) =>
+                albaranes.GetListadoLineasAlbaran(empresa, c, s, desde, hasta, a, importeDesde, 0, 0, pendienteHasta, fechaDesde ?? DateTime.MinValue, DateTime.MaxValue, al).Select(l => l.NumeroAlbaran).ToArray();
+
+            Assert.Equal(new[] { "1", "2" }, Listado());
+            Assert.Equal(new[] { "1" }, Listado(c: cliente));
+            Assert.Equal(new[] { "2" }, Listado(s: serieW));
+            Assert.Equal(new[] { "2" }, Listado(desde: "2", hasta: "2"));
+            Assert.Equal(new[] { "1" }, Listado(a: articulo));
+            Assert.Equal(new[] { "2" }, Listado(importeDesde: 100));
+            Assert.Equal(new[] { "1" }, Listado(pendienteHasta: 5));
+            Assert.Equal(new[] { "2" }, Listado(fechaDesde: Febrero));
+            Assert.Equal(new[] { "2" }, Listado(al: almacen2));
+            var fila = albaranes.GetListadoLineasAlbaran(empresa, cliente, null, null, null, null, 0, 0, 0, 0, DateTime.MinValue, DateTime.MaxValue, null).Single();
+            Assert.Equal(("A1 - Tornillo", 50.0, "2", "3", "21", "AL - Central"), (fila.Articulo, fila.Importe, fila.CantidadEntregada, fila.CantidadPendiente, fila.IVA, fila.AlmacenSalida));
+        }
+
+        [Fact]
+        public void El_listado_de_facturas_filtra_por_cliente_serie_estado_numero_y_fecha()
+        {
+            var uno = NuevaFactura();
+            uno.FechaEntregaFactura = Enero;
+            facturas.Save(uno);
+            var dos = NuevaFactura();
+            dos.FechaEntregaFactura = Marzo;
+            dos.Estado = Guardar(new EstadoFactura { Codigo = "2" }).ProjectedAs<EstadoFacturaDto>();
+            Segundo(dos, dos.Lineas[0]);
+            facturas.Save(dos);
+            string[] Listado(ClienteDto c = null, SerieComercialDto s = null, EstadoFacturaDto estado = null, string n = null, DateTime? desde = null) =>
+                facturas.GetListadoFacturasComerciales(empresa, c, s, estado, n, desde ?? DateTime.MinValue, DateTime.MaxValue).Select(f => f.Codigo).ToArray();
+
+            Assert.Equal(new[] { "1", "2" }, Listado());
+            Assert.Equal(new[] { "1" }, Listado(c: cliente));
+            Assert.Equal(new[] { "2" }, Listado(s: serieW));
+            Assert.Equal(new[] { "2" }, Listado(estado: dos.Estado));
+            Assert.Equal(new[] { "1" }, Listado(n: "1"));
+            Assert.Equal(new[] { "2" }, Listado(desde: Febrero));
+            var fila = facturas.GetListadoFacturasComerciales(empresa, cliente2, null, null, null, DateTime.MinValue, DateTime.MaxValue).Single();
+            Assert.Equal(("C02 - Bolt", "W", articulo2.Id + " - Tornillo", "Norte"), (fila.Cliente, fila.SerieComercial, fila.Lineas[0].Articulo, fila.Lineas[0].Almacen));
         }
     }
 }
