@@ -11,7 +11,6 @@ using Ralrolio.Evolution.Domain.Business;
 using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Domain.Entities.Empresas;
 using Ralrolio.Evolution.Domain.Entities.Facturacion;
-using Ralrolio.Evolution.Domain.Entities.Facturacion.Articulos;
 using Ralrolio.Evolution.Domain.Entities.Facturacion.Ventas;
 using Ralrolio.Evolution.Domain.Entities.Maestros;
 using Ralrolio.Evolution.Facturacion.Application.Dto.Ofertas;
@@ -63,7 +62,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             almacen = Guardar(new Almacen { Codigo = "AL", Nombre = "Central", Empresa = facturacion.Empresa }).ProjectedAs<AlmacenDto>();
             iva = Guardar(new IVA { Codigo = "G", Porcentaje = 21 }).ProjectedAs<IVADto>();
             igic = Guardar(new IGIC { Codigo = "IG", Porcentaje = 7 }).ProjectedAs<IGICDto>();
-            // One note type per document: offer, order, delivery note, invoice.
+            // Note types: O for offers, P for orders, A for orders and delivery notes, F for delivery notes and invoices.
             tipos = new[]
             {
                 Guardar(new TipoNota { Codigo = "O", AplicarEnOferta = true }),
