@@ -247,8 +247,9 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal((true, empresa.Id), (pedido.IsNew, pedido.Empresa.Id));
             var oferta = NuevaOferta();
             oferta.Lineas.Add(Linea(ofertas.NewLineaOferta(), 1, 10));
-            oferta.Lineas[2].IVA = null;
-            Assert.Equal(238, ofertas.CalculatePie(oferta).TotalPie);
+            // A tax given by its id alone is taken at its stored rate.
+            oferta.Lineas[2].IVA = new IVADto { Id = iva.Id };
+            Assert.Equal(240.1, ofertas.CalculatePie(oferta).TotalPie);
         }
 
         [Fact]

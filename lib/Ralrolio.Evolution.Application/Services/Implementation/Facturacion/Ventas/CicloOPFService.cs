@@ -96,7 +96,7 @@ namespace Ralrolio.Evolution.Application.Services.Implementation.Facturacion.Ven
         {
             var pie = new PieCicloOPFDto();
             var porTipo = (lineas ?? Enumerable.Empty<TLinea>())
-                .GroupBy(l => l.IVA != null ? l.IVA.Porcentaje : l.IGIC != null ? l.IGIC.Porcentaje : 0)
+                .GroupBy(TipoImpositivo)
                 .OrderBy(g => g.Key);
             foreach (var grupo in porTipo)
             {
@@ -105,6 +105,22 @@ namespace Ralrolio.Evolution.Application.Services.Implementation.Facturacion.Ven
             }
             pie.TotalPie = Redondear(pie.PieImporte.Sum(i => i.BaseImponible + i.Cuota));
             return pie;
+        }
+
+        /// <summary>
+        /// The line's IVA percentage, else its IGIC's, else 0; a stored tax gives its stored rate.
+        /// </summary>
+        private double TipoImpositivo(LineaCicloOPFDto linea)
+        {
+            if (linea.IVA != null)
+            {
+                return RepositoryFactory.GetById<IVA>(linea.IVA.Id)?.Porcentaje ?? linea.IVA.Porcentaje;
+            }
+            if (linea.IGIC != null)
+            {
+                return RepositoryFactory.GetById<IGIC>(linea.IGIC.Id)?.Porcentaje ?? linea.IGIC.Porcentaje;
+            }
+            return 0;
         }
 
         private static double Redondear(double importe)
