@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Ralrolio.Core.Application.Dto;
 using Ralrolio.Evolution.Application.Dto.Empresas;
 using Ralrolio.Evolution.Application.Dto.Facturacion.Articulos;
@@ -11,6 +12,7 @@ using Ralrolio.Evolution.Domain.Business;
 using Ralrolio.Evolution.Domain.Entities.Clientes;
 using Ralrolio.Evolution.Domain.Entities.Facturacion;
 using Ralrolio.Evolution.Domain.Entities.Facturacion.Articulos;
+using Ralrolio.Evolution.Domain.Entities.Maestros;
 using Ralrolio.Evolution.Domain.Factories.Empresas;
 using Ralrolio.Evolution.Facturacion.Application.Authorization;
 using Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Clientes;
@@ -116,4 +118,54 @@ var movimientos = new MovimientoStockService(store, adapter, autorizacion, null,
 foreach (var paquete in movimientos.GetPaqueteArticulos(pedido.AlmacenDestino))
 {
     Console.WriteLine("Stock en {0}: {1} - {2}, {3} unidades a {4}", almacen.Nombre, paquete.Articulo.Codigo, paquete.Articulo.Descripcion, paquete.Cantidad, paquete.Precio);
+}
+
+// Sales: an offer turned into an order, the order into a delivery note, the note into an invoice,
+// then the orders report with its totals.
+var cliente = new Cliente { Codigo = "C01", Nombre = "Ferreteria Acme" };
+var iva = new IVA { Codigo = "G", Descripcion = "General", Porcentaje = 21 };
+store.SaveOrUpdate(cliente);
+store.SaveOrUpdate(iva);
+var facturas = new FacturaComercialService(store, adapter, autorizacion, null, stock);
+var albaranes = new AlbaranComercialService(store, adapter, autorizacion, null, stock, facturas);
+var pedidosVenta = new PedidoComercialService(store, adapter, autorizacion, null, stock, albaranes);
+var ofertas = new OfertaComercialService(store, adapter, autorizacion, null, stock, pedidosVenta);
+
+var oferta = ofertas.NewDto();
+oferta.Empresa = empresa;
+oferta.Cliente = cliente.ProjectedAs<ClienteDto>(adapter);
+oferta.SerieComercial = ofertas.GetSerieComercialByDefault(oferta.Cliente, empresa);
+oferta.Codigo = ofertas.GetNextCodigo(empresa, oferta.SerieComercial).ToString();
+oferta.FechaOferta = DateTime.Today;
+var lineaOferta = ofertas.NewLineaOferta();
+lineaOferta.Articulo = tornillo.ProjectedAs<ArticuloDto>(adapter);
+lineaOferta.AlmacenSalida = pedido.AlmacenDestino;
+lineaOferta.DescripcionArticulo = tornillo.Descripcion;
+lineaOferta.Cantidad = 100;
+lineaOferta.Precio = 0.1;
+lineaOferta.IVA = iva.ProjectedAs<IVADto>(adapter);
+oferta.Lineas.Add(lineaOferta);
+oferta.CrearPedido = true;
+oferta = ofertas.Save(oferta);
+Console.WriteLine("Oferta {0}: total {1}", oferta.Codigo, oferta.Pie.TotalPie);
+
+// The order lines come without their tax, which is given again before the order becomes a
+// delivery note.
+var pedidoVenta = pedidosVenta.GetById(pedidosVenta.GetAllPedidosComercialesByEmpresa(empresa).Single().Id);
+pedidoVenta.Lineas[0].IVA = lineaOferta.IVA;
+pedidoVenta.CrearAlbaran = true;
+pedidoVenta = pedidosVenta.Save(pedidoVenta);
+var albaran = albaranes.GetById(albaranes.GetAllAlbaranesComercialesByEmpresa(empresa).Single().Id);
+albaran.CrearFactura = true;
+albaranes.Save(albaran);
+var factura = facturas.GetById(facturas.GetAllFacturasComercialesByEmpresa(empresa).Single().Id);
+Console.WriteLine("Pedido {0}, albaran {1}, factura {2}", pedidoVenta.Codigo, albaran.Codigo, factura.Codigo);
+
+foreach (var fila in pedidosVenta.GetListadoPedidosComerciales(empresa, null, null, null, null, null, DateTime.MinValue, DateTime.MaxValue, null, null, DateTime.MinValue, DateTime.MaxValue))
+{
+    Console.WriteLine("Pedido {0} de {1}, serie {2}: total {3}", fila.Codigo, fila.Cliente, fila.SerieComercial, fila.TotalPieToString);
+    foreach (var linea in fila.Lineas)
+    {
+        Console.WriteLine("  {0}: {1} x {2} = {3}", linea.Articulo, linea.Cantidad, linea.Precio, linea.Importe);
+    }
 }

@@ -25,7 +25,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Dto.Listados
         /// Spanish grouping and decimal comma with two decimals, e.g. 1234.5 gives "1.234,50". A
         /// new culture object is built on every read.
         /// </summary>
-        public string TotalPieToString => TotalPie.ToString("N", new System.Globalization.CultureInfo("es-ES"));
+        public string TotalPieToString => TotalPie.ToString("N2", new System.Globalization.CultureInfo("es-ES"));
         public List<LineaPedidoComercialListadoDto> Lineas { get => _lineas; set => _lineas = value; }
     }
 }
