@@ -89,7 +89,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_pedido_se_crea_guarda_lee_clona_y_borra()
+        public void UnPedidoSeCreaGuardaLeeClonaYBorra()
         {
             var nuevo = pedidos.NewDto();
             Assert.Equal("1", nuevo.Estado.Codigo);
@@ -123,7 +123,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Editar_un_pedido_cambia_sus_lineas_en_su_sitio()
+        public void EditarUnPedidoCambiaSusLineasEnSuSitio()
         {
             var pedido = pedidos.Save(Documento(pedidos.NewDto(), "1", 4));
             var lineaId = pedido.Lineas.Single().Id;
@@ -140,7 +140,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void GetNextCodigo_sigue_al_mayor_codigo_numerico_de_la_empresa_y_la_serie()
+        public void GetNextCodigoSigueAlMayorCodigoNumericoDeLaEmpresaYLaSerie()
         {
             Assert.Equal(1, pedidos.GetNextCodigo(empresa, serie));
             foreach (var codigo in new[] { "7", "A3", "12" })
@@ -166,7 +166,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Las_consultas_de_cada_documento_leen_el_perfil_y_los_maestros_de_la_empresa()
+        public void LasConsultasDeCadaDocumentoLeenElPerfilYLosMaestrosDeLaEmpresa()
         {
             string[] Todas() => new[] { Consultas(pedidos, empresa), Consultas(recepciones, empresa), Consultas(facturas, empresa) };
             Assert.All(Todas(), c => Assert.Equal(" | EUR |  | 1", c));
@@ -185,7 +185,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_pedido_guardado_con_CrearRecepcionCompra_hace_su_recepcion_y_entra_el_stock()
+        public void UnPedidoGuardadoConCrearRecepcionCompraHaceSuRecepcionYEntraElStock()
         {
             recepciones.Save(Documento(recepciones.NewDto(), "4", 0));
             var pedido = Documento(pedidos.NewDto(), "1", 5);
@@ -212,7 +212,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_recepcion_mete_sus_lineas_en_el_stock_y_al_editarla_saca_antes_lo_guardado()
+        public void UnaRecepcionMeteSusLineasEnElStockYAlEditarlaSacaAntesLoGuardado()
         {
             var nueva = recepciones.NewDto();
             Assert.Equal("1", nueva.Estado.Codigo);
@@ -232,7 +232,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_articulo_no_inventariable_no_mueve_stock()
+        public void UnArticuloNoInventariableNoMueveStock()
         {
             recepciones.Save(Documento(recepciones.NewDto(), "1", 5, servicio));
             Assert.Equal(0, Stock(almacenA, servicio));
@@ -240,7 +240,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_recepcion_guardada_con_CrearFacturaCompra_hace_su_factura_y_la_rehace()
+        public void UnaRecepcionGuardadaConCrearFacturaCompraHaceSuFacturaYLaRehace()
         {
             // Invoice 1 and receipt 1 come first, so that the receipt below and its invoice both
             // get id 2: the invoice's lines are then told apart from the receipt's by type only.
@@ -273,7 +273,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Borrar_una_recepcion_desengancha_su_pedido()
+        public void BorrarUnaRecepcionDesenganchaSuPedido()
         {
             var pedido = Documento(pedidos.NewDto(), "1", 5);
             pedido.CrearRecepcionCompra = true;
@@ -287,7 +287,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_factura_se_crea_guarda_lee_clona_y_al_borrarla_desengancha_su_recepcion()
+        public void UnaFacturaSeCreaGuardaLeeClonaYAlBorrarlaDesenganchaSuRecepcion()
         {
             var nueva = facturas.NewDto();
             Assert.Equal("1", nueva.Estado.Codigo);
@@ -312,7 +312,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Los_listados_filtran_por_cada_criterio_y_una_fecha_nula_deja_abierto_el_rango()
+        public void LosListadosFiltranPorCadaCriterioYUnaFechaNulaDejaAbiertoElRango()
         {
             var estado2 = Guardar<EstadoCicloCompraDto>(new EstadoPedidoCompra { Codigo = "2", Descripcion = "Servido" });
             var estadoR2 = Guardar<EstadoCicloCompraDto>(new EstadoRecepcionCompra { Codigo = "2", Descripcion = "Revisada" });
@@ -401,7 +401,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Los_movimientos_de_stock_entran_salen_y_traspasan()
+        public void LosMovimientosDeStockEntranSalenYTraspasan()
         {
             Assert.Equal("3", movimientos.NewDto().Tipo.Codigo);
             Assert.Equal(new[] { "1", "2", "3" }, movimientos.GetTiposMovimientoStock().Select(t => t.Codigo));
@@ -441,7 +441,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_documento_sin_proveedor_o_un_movimiento_sin_codigo_no_se_guardan()
+        public void UnDocumentoSinProveedorOUnMovimientoSinCodigoNoSeGuardan()
         {
             var pedido = Documento(pedidos.NewDto(), "1", 1);
             pedido.Proveedor = null;

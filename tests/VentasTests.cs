@@ -181,7 +181,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_oferta_se_guarda_con_su_pie_su_revision_y_se_clona()
+        public void UnaOfertaSeGuardaConSuPieSuRevisionYSeClona()
         {
             var nueva = ofertas.NewDto();
             Assert.Equal(1, nueva.Estado.Id);
@@ -205,7 +205,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_oferta_editada_cambia_sus_lineas_y_su_pie()
+        public void UnaOfertaEditadaCambiaSusLineasYSuPie()
         {
             var oferta = ofertas.Save(NuevaOferta());
             var pieId = oferta.Pie.Id;
@@ -224,7 +224,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void La_oferta_responde_sus_consultas()
+        public void LaOfertaRespondeSusConsultas()
         {
             var facturacion = e.Store.GetAll<EmpresaFacturacion>().Single();
             facturacion.Moneda = new Moneda { Codigo = "USD" };
@@ -253,7 +253,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void La_serie_por_defecto_es_la_de_la_ultima_oferta_del_cliente_la_predeterminada_o_la_ultima_de_la_empresa()
+        public void LaSeriePorDefectoEsLaDeLaUltimaOfertaDelClienteLaPredeterminadaOLaUltimaDeLaEmpresa()
         {
             var otra = e.NuevaEmpresa("002");
             var w = Guardar(new SerieComercial { Serie = "W", Ventas = true }).ProjectedAs<SerieComercialDto>();
@@ -269,7 +269,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_oferta_con_CrearPedido_da_un_pedido()
+        public void UnaOfertaConCrearPedidoDaUnPedido()
         {
             pedidos.Save(NuevoPedido("4"));
             var oferta = NuevaOferta();
@@ -287,7 +287,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_pedido_se_guarda_se_clona_se_lista_y_se_borra()
+        public void UnPedidoSeGuardaSeClonaSeListaYSeBorra()
         {
             var nuevo = pedidos.NewDto();
             Assert.Equal((1, true), (nuevo.Estado.Id, nuevo.FechaOferta.HasValue));
@@ -315,7 +315,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_pedido_con_CrearAlbaran_da_un_albaran_servido()
+        public void UnPedidoConCrearAlbaranDaUnAlbaranServido()
         {
             albaranes.Save(NuevoAlbaran("8"));
             var pedido = NuevoPedido();
@@ -334,7 +334,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_albaran_saca_el_stock_de_sus_lineas_y_al_editarlo_devuelve_antes_el_guardado()
+        public void UnAlbaranSacaElStockDeSusLineasYAlEditarloDevuelveAntesElGuardado()
         {
             var nuevo = albaranes.NewDto();
             Assert.Equal((1, true), (nuevo.Estado.Id, nuevo.FechaEntregaAlbaran.HasValue));
@@ -348,7 +348,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_albaran_con_CrearFactura_da_una_factura()
+        public void UnAlbaranConCrearFacturaDaUnaFactura()
         {
             facturas.Save(NuevaFactura("2"));
             var albaran = NuevoAlbaran();
@@ -364,7 +364,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Al_borrar_un_albaran_el_pedido_recupera_lo_servido()
+        public void AlBorrarUnAlbaranElPedidoRecuperaLoServido()
         {
             var pedido = NuevoPedido();
             pedido.CrearAlbaran = true;
@@ -380,7 +380,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_albaran_sin_pedido_se_clona_se_lista_y_se_borra()
+        public void UnAlbaranSinPedidoSeClonaSeListaYSeBorra()
         {
             Assert.Equal(1, albaranes.NewFactura().Estado.Id);
             var albaran = albaranes.Save(NuevoAlbaran());
@@ -397,7 +397,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Una_factura_editada_guarda_cada_linea_una_vez()
+        public void UnaFacturaEditadaGuardaCadaLineaUnaVez()
         {
             var nueva = facturas.NewDto();
             Assert.Equal((1, true), (nueva.Estado.Id, nueva.FechaOferta.HasValue));
@@ -421,7 +421,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void El_efecto_se_muestra_como_codigo_y_descripcion()
+        public void ElEfectoSeMuestraComoCodigoYDescripcion()
         {
             var efecto = new EfectoCicloOPF { Codigo = "T", Descripcion = "Transferencia" }.ProjectedAs<EfectoCicloOPFDto>(e.Adapter);
 
@@ -429,7 +429,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Un_documento_sin_cliente_sin_serie_o_con_una_linea_sin_articulo_no_se_guarda()
+        public void UnDocumentoSinClienteSinSerieOConUnaLineaSinArticuloNoSeGuarda()
         {
             var oferta = NuevaOferta();
             oferta.Cliente = null;
@@ -446,7 +446,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void Sin_permiso_no_se_guarda_una_oferta()
+        public void SinPermisoNoSeGuardaUnaOferta()
         {
             var sinPermisos = new OfertaComercialService(e.Store, e.Adapter, new Ralrolio.Stubs.AuthorizationManagerStandIn("AccesoOfertaComercial"), null, null, pedidos);
 
@@ -454,7 +454,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Empty(sinPermisos.GetAll());
         }
         [Fact]
-        public void El_listado_de_ofertas_filtra_por_cliente_serie_numero_y_fecha()
+        public void ElListadoDeOfertasFiltraPorClienteSerieNumeroYFecha()
         {
             var uno = NuevaOferta();
             uno.FechaOferta = Enero;
@@ -476,7 +476,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void El_listado_de_pedidos_filtra_por_cada_campo_y_da_el_total()
+        public void ElListadoDePedidosFiltraPorCadaCampoYDaElTotal()
         {
             var representante = Guardar(new RepresentanteComercial { Codigo = "R", Nombre = "Rosa" }).ProjectedAs<RepresentanteComercialDto>();
             var familia = e.Store.GetById<Familia>(1).ProjectedAs<FamiliaDto>();
@@ -510,7 +510,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void El_listado_de_albaranes_filtra_por_cliente_serie_numero_fecha_y_articulo()
+        public void ElListadoDeAlbaranesFiltraPorClienteSerieNumeroFechaYArticulo()
         {
             var uno = NuevoAlbaran();
             uno.FechaOferta = Enero;
@@ -534,7 +534,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void El_listado_de_lineas_de_albaran_filtra_por_rangos_y_da_lo_pendiente()
+        public void ElListadoDeLineasDeAlbaranFiltraPorRangosYDaLoPendiente()
         {
             var uno = NuevoAlbaran(cantidad: 5);
             uno.FechaEntrega = Enero;
@@ -563,7 +563,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         }
 
         [Fact]
-        public void El_listado_de_facturas_filtra_por_cliente_serie_estado_numero_y_fecha()
+        public void ElListadoDeFacturasFiltraPorClienteSerieEstadoNumeroYFecha()
         {
             var uno = NuevaFactura();
             uno.FechaEntregaFactura = Enero;
