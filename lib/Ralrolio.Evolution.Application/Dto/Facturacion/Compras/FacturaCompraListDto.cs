@@ -6,9 +6,6 @@ namespace Ralrolio.Evolution.Application.Dto.Facturacion.Compras
     public class FacturaCompraListDto : BaseDto
     {
         public string Codigo { get; set; }
-        public string SerieComercialSerie { get; set; }
-        public string ProveedorNombre { get; set; }
-        public string EstadoDescripcion { get; set; }
         public DateTime? FechaFactura { get; set; }
     }
 }

@@ -6,6 +6,5 @@ namespace Ralrolio.Evolution.Application.Dto.Facturacion.Ventas
     {
         public string Codigo { get; set; }
         public string Descripcion { get; set; }
-        public string ClienteNombre { get; set; }
     }
 }
