@@ -202,6 +202,11 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(5, Stock(almacenA));
             Assert.Equal("5", pedidos.GetCodigoRecepcionAsociada(pedido));
 
+            // Replacing an edited receipt takes its stored lines out before the new one books the order's.
+            var editada = recepciones.GetById(recepcion.Id);
+            editada.Lineas.Single().Cantidad = 7;
+            recepciones.Save(editada);
+            Assert.Equal(7, Stock(almacenA));
             pedido.CrearRecepcionCompra = true;
             pedidos.Save(pedido);
             var otra = e.Store.GetAll<PedidoCompra>().Single().RecepcionCompra;
@@ -209,6 +214,25 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(2, e.Store.GetAll<RecepcionCompra>().Count());
             Assert.Null(e.Store.GetById<RecepcionCompra>(recepcion.Id));
             Assert.Equal(3, e.Store.GetAll<LineaCicloCompra>().Count());
+            Assert.Equal(5, Stock(almacenA));
+        }
+
+        [Fact]
+        public void ElCodigoAsociadoEsElDelPropioDocumentoYNoElDeOtroConSuCodigo()
+        {
+            var pedido = Documento(pedidos.NewDto(), "1", 5);
+            pedido.CrearRecepcionCompra = true;
+            pedidos.Save(pedido);
+            var recepcion = Documento(recepciones.NewDto(), "1", 5);
+            recepcion.CrearFacturaCompra = true;
+            recepciones.Save(recepcion);
+
+            var pedidoAjeno = Documento(pedidos.NewDto(), "1", 1);
+            pedidoAjeno.Empresa = otraEmpresa;
+            var recepcionAjena = Documento(recepciones.NewDto(), "1", 1);
+            recepcionAjena.Empresa = otraEmpresa;
+            Assert.Null(pedidos.GetCodigoRecepcionAsociada(pedidos.Save(pedidoAjeno)));
+            Assert.Null(recepciones.GetCodigoFacturaAsociada(recepciones.Save(recepcionAjena)));
         }
 
         [Fact]
@@ -381,6 +405,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             var filaR = recepciones.GetListadoRecepcionesCompras(empresa, proveedor2, null, null, null, null, null, null, null).Single();
             Assert.Equal(("P2 - Maderas Sur", "2 - Revisada", "D", "Almacen B"), (filaR.Proveedor, filaR.Estado, filaR.Serie, filaR.Almacen));
             Assert.Equal(servicio.Id + " - Linea", filaR.Lineas.Single().Articulo);
+            Assert.Equal(("10,00", "2,50"), (fila.TotalPieToString, filaR.TotalPieToString));
 
             Assert.Equal("1.234,50", new PedidoCompraListadoDto { TotalPie = 1234.5 }.TotalPieToString);
             Assert.Equal("1.234,50", new RecepcionCompraListadoDto { TotalPie = 1234.5 }.TotalPieToString);

@@ -71,9 +71,14 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
             if (dto.CrearRecepcionCompra)
             {
                 // An existing goods receipt is removed along with its references before a new one
-                // is built, so that an order is never left holding two receipts.
+                // is built, so that an order is never left holding two receipts. The stock its
+                // lines booked is taken back out first.
                 if (entity.RecepcionCompra != null)
                 {
+                    foreach (LineaCicloCompra item in entity.RecepcionCompra.Lineas)
+                    {
+                        CalculoStockService.SalidaDeStock(item.Articulo, item.Almacen, item.Cantidad, item.Precio);
+                    }
                     DeleteRecepcion(entity.RecepcionCompra);
                     entity.RecepcionCompra = null;
                 }
@@ -89,8 +94,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
                 entity.RecepcionCompra.Estado = RepositoryFactory.GetAllMatching<EstadoRecepcionCompra>(specEstado).FirstOrDefault();
 
                 // Every line of the new receipt books a stock entry at the line's price. Saving
-                // the same order again with CrearRecepcionCompra set deletes the receipt and
-                // creates another one, which books the stock entries again.
+                // the same order again with CrearRecepcionCompra set replaces the receipt, whose
+                // stock was taken back out above.
                 foreach (LineaCicloCompra item in entity.RecepcionCompra.Lineas)
                 {
                     CalculoStockService.EntradaDeStock(item.Articulo, item.Almacen, item.Cantidad, item.Precio);
@@ -165,7 +170,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
         public string GetCodigoRecepcionAsociada(PedidoCompraDto pedido)
         {
             DirectSpecification<PedidoCompra> spec =
-                    new DirectSpecification<PedidoCompra>(x => x.Codigo == pedido.Codigo && x.RecepcionCompra != null);
+                    new DirectSpecification<PedidoCompra>(x => x.Id == pedido.Id && x.RecepcionCompra != null);
             var query = RepositoryFactory.GetAllMatching(spec);
             var result = query.Select(c => c.RecepcionCompra.Codigo).FirstOrDefault();
             return result;
@@ -272,7 +277,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
                     dto.FechaRecepcionPrevista = item.FechaRecepcionPrevista;
                     dto.FechaRecepcionConfirmada = item.FechaRecepcionConfirmada;
                     dto.FechaRecepcionReal = item.FechaRecepcionReal;
-                    dto.TotalPie = 0;
+                    dto.TotalPie = item.Lineas.Sum(l => l.Importe);
                     dto.Lineas = new List<LineaPedidoCompraListadoDto>();
                     foreach (var linea in item.Lineas)
                     {

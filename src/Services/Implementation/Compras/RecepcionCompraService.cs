@@ -92,14 +92,14 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
         }
 
         /// <summary>
-        /// The receipt is matched by code only, across every company and series, and the code of
-        /// the first matching invoice is returned. The result is null when there is no match.
+        /// The receipt is matched by its id, and the code of its invoice is returned. The result
+        /// is null when the receipt has no invoice.
         /// </summary>
         public string GetCodigoFacturaAsociada(RecepcionCompraDto recepcion)
         {
             DirectSpecification<RecepcionCompra> specFacturaCompra =
                 new DirectSpecification<RecepcionCompra>(x =>
-                    x.Codigo == recepcion.Codigo &&
+                    x.Id == recepcion.Id &&
                     x.FacturaCompra != null
                 );
 
@@ -359,7 +359,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
                     resultItem.FechaRecepcionPrevista = entitie.FechaRecepcionPrevista;
                     resultItem.FechaRecepcionConfirmada = entitie.FechaRecepcionConfirmada;
                     resultItem.FechaRecepcionReal = entitie.FechaRecepcionReal;
-                    resultItem.TotalPie = 0;
+                    resultItem.TotalPie = entitie.Lineas.Sum(l => l.Importe);
 
                     resultItem.Lineas = new List<LineaRecepcionCompraListadoDto>();
                     foreach (var linea in entitie.Lineas)
