@@ -149,10 +149,7 @@ oferta.CrearPedido = true;
 oferta = ofertas.Save(oferta);
 Console.WriteLine("Oferta {0}: total {1}", oferta.Codigo, oferta.Pie.TotalPie);
 
-// The order lines come without their tax, which is given again before the order becomes a
-// delivery note.
 var pedidoVenta = pedidosVenta.GetById(pedidosVenta.GetAllPedidosComercialesByEmpresa(empresa).Single().Id);
-pedidoVenta.Lineas[0].IVA = lineaOferta.IVA;
 pedidoVenta.CrearAlbaran = true;
 pedidoVenta = pedidosVenta.Save(pedidoVenta);
 var albaran = albaranes.GetById(albaranes.GetAllAlbaranesComercialesByEmpresa(empresa).Single().Id);

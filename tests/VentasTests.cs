@@ -165,6 +165,12 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(228, pie.TotalPie);
         }
 
+        private void ClonDeLinea(LineaCicloOPFDto linea)
+        {
+            Assert.Equal((true, 2.0, 50.0, articulo.Id, almacen.Id, iva.Id), (linea.IsNew, linea.Cantidad, linea.Precio, linea.Articulo.Id, linea.AlmacenSalida.Id, linea.IVA.Id));
+            Assert.Equal(new[] { "O", "P", "A", "F" }, linea.Notas.Select(n => n.Tipo.Codigo));
+        }
+
         private double Stock()
         {
             return e.Store.GetById<Almacen>(almacen.Id).PaquetesArticulos.Single().Cantidad;
@@ -282,8 +288,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(new[] { "P", "A" }, pedido.Notas.Select(n => n.Tipo.Codigo));
             Assert.Equal(new[] { 2.0, 1.0 }, pedido.Lineas.Select(l => l.Cantidad));
             Assert.All(pedido.Lineas, l => Assert.Equal(new[] { "P", "A" }, l.Notas.Select(n => n.Tipo.Codigo)));
-            // The order lines carry no tax over from the offer, so the footer is the bare amounts.
-            Assert.Equal(200, pedido.Pie.TotalPie);
+            PieDe228(pedido.Pie);
         }
 
         [Fact]
@@ -299,9 +304,10 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal((true, "1", 2), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
             var fila = pedidos.GetAllPedidosComercialesByEmpresa(empresa).Single();
             Assert.Equal(("C01 - Acme", "V", "1"), (fila.Cliente, fila.SerieComercial, fila.Codigo));
+            Assert.Equal("C01 - Acme", pedidos.GetAll().Single().Cliente);
             var linea = pedidos.CopyLineaPedidoToAlbaran(pedido.Lineas[0]);
             Assert.Same(pedido.Lineas[0], linea.LineaPedidoAsociada);
-            Assert.Equal((2.0, articulo.Id, almacen.Id), (linea.Cantidad, linea.Articulo.Id, linea.AlmacenSalida.Id));
+            Assert.Equal((2.0, articulo.Id, almacen.Id, iva.Id), (linea.Cantidad, linea.Articulo.Id, linea.AlmacenSalida.Id, linea.IVA.Id));
             Assert.Equal(new[] { "A", "F" }, linea.Notas.Select(n => n.Tipo.Codigo));
             var oferta = NuevaOferta();
             oferta.CrearPedido = true;
@@ -331,6 +337,10 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(pedido.Lineas.Select(l => l.Id), albaran.Lineas.Select(l => l.LineaPedidoAsociada.Id));
             Assert.Equal(new[] { 2.0, 1.0 }, entidad.Lineas.Select(l => l.CantidadServida));
             PieDe228(albaran.Pie);
+            // It starts as every delivery note does, and takes its lines out of stock.
+            Assert.Equal((1, -5.0), (albaran.Estado.Id, Stock()));
+            albaranes.Save(albaran);
+            Assert.Equal(-5, Stock());
         }
 
         [Fact]
@@ -360,7 +370,21 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(("3", 1, cliente.Id, serie.Id, empresa.Id), (factura.Codigo, factura.Estado.Id, factura.Cliente.Id, factura.SerieComercial.Id, factura.Empresa.Id));
             Assert.Equal("F", factura.Notas.Single().Tipo.Codigo);
             Assert.Equal((2.0, "F"), (factura.Lineas.Single().Cantidad, factura.Lineas.Single().Notas.Single().Tipo.Codigo));
-            Assert.Equal(100, factura.Pie.TotalPie);
+            Assert.Equal(121, factura.Pie.TotalPie);
+        }
+
+        [Fact]
+        public void BorrarUnaFacturaDesenganchaSuAlbaran()
+        {
+            var albaran = NuevoAlbaran();
+            albaran.CrearFactura = true;
+            albaran = albaranes.Save(albaran);
+
+            facturas.Delete(e.Store.GetById<AlbaranComercial>(albaran.Id).Factura.Id);
+            albaranes.Save(albaranes.GetById(albaran.Id));
+
+            Assert.Null(e.Store.GetById<AlbaranComercial>(albaran.Id).Factura);
+            Assert.Empty(facturas.GetAllFacturasComercialesByEmpresa(empresa));
         }
 
         [Fact]
@@ -386,6 +410,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             var albaran = albaranes.Save(NuevoAlbaran());
             var clon = albaranes.Clone(albaran.Id);
             Assert.Equal((true, "1", 1), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
+            ClonDeLinea(clon.Lineas[0]);
             Assert.Equal("1", albaranes.GetAllAlbaranesComercialesByEmpresa(empresa).Single().Codigo);
             Assert.Equal(new[] { "Central", "Norte" }, albaranes.GetAlmacenes(empresa).Select(a => a.Nombre));
             pedidos.Save(NuevoPedido());
@@ -406,10 +431,11 @@ namespace Ralrolio.Evolution.Facturacion.Tests
 
             factura = facturas.Save(factura);
 
-            Assert.Equal(2, factura.Lineas.Count);
+            Assert.Equal((2, 4), (factura.Lineas.Count, factura.Notas.Count));
             Assert.Equal(2, e.Store.GetAll<LineaFactura>().Count());
             var clon = facturas.Clone(factura.Id);
             Assert.Equal((true, "1", 2), (clon.IsNew, clon.Codigo, clon.Lineas.Count));
+            ClonDeLinea(clon.Lineas[0]);
             Assert.Equal(1, facturas.GetEstados().Single().Id);
             Assert.Equal("1", facturas.GetAllFacturasComercialesByEmpresa(empresa).Single().Codigo);
             pedidos.Save(NuevoPedido("6"));

@@ -316,6 +316,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             lineaFactura.Articulo = (toClone.Articulo != null) ? RepositoryFactory.GetById<Articulo>(toClone.Articulo.Id) : null;
             lineaFactura.AlmacenSalida = (toClone.AlmacenSalida != null) ? RepositoryFactory.GetById<Almacen>(toClone.AlmacenSalida.Id) : null;
+            lineaFactura.IVA = (toClone.IVA != null) ? RepositoryFactory.GetById<IVA>(toClone.IVA.Id) : null;
+            lineaFactura.IGIC = (toClone.IGIC != null) ? RepositoryFactory.GetById<IGIC>(toClone.IGIC.Id) : null;
 
             // As with header notes, only line notes whose type applies to invoices are copied.
             foreach (var nota in toClone.Notas)
@@ -675,8 +677,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
         /// <summary>
         /// This builds the copy for Clone. Header values and references are carried over and notes
-        /// are recreated. Each copied line is created new and gets only its state, IVA and IGIC;
-        /// its other values are not copied.
+        /// are recreated. Each copied line is created new with the line's values, article and
+        /// warehouse, new copies of its notes, and its representatives, state, IVA and IGIC.
         /// </summary>
         private AlbaranComercial CopiarAlbaranComercial(AlbaranComercial baseEntity)
         {
@@ -701,10 +703,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             foreach (var nota in baseEntity.Notas)
             {
-                var newNota = NotaFactory.CreateNota();
-                newNota.Tipo = nota.Tipo != null ? RepositoryFactory.GetById<TipoNota>(nota.Tipo.Id) : null;
-                newNota.Contenido = nota.Contenido;
-                albaran.Notas.Add(newNota);
+                albaran.Notas.Add(CopiarNota(nota));
             }
 
 
@@ -712,12 +711,30 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             foreach (LineaAlbaran lineaAlbaran in baseEntity.Lineas)
             {
                 LineaAlbaran lineaAlbaranAlbaran = LineaAlbaranFactory.CreateLineaAlbaran();
+                lineaAlbaranAlbaran = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(lineaAlbaranAlbaran, lineaAlbaran, true);
+                lineaAlbaranAlbaran.Articulo = lineaAlbaran.Articulo;
+                lineaAlbaranAlbaran.AlmacenSalida = lineaAlbaran.AlmacenSalida;
+                foreach (var nota in lineaAlbaran.Notas)
+                {
+                    lineaAlbaranAlbaran.Notas.Add(CopiarNota(nota));
+                }
+                lineaAlbaranAlbaran.Representante1 = lineaAlbaran.Representante1 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante1.Id) : null;
+                lineaAlbaranAlbaran.Representante2 = lineaAlbaran.Representante2 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante2.Id) : null;
+                lineaAlbaranAlbaran.Representante3 = lineaAlbaran.Representante3 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante3.Id) : null;
                 lineaAlbaranAlbaran.Estado = lineaAlbaran.Estado != null ? RepositoryFactory.GetById<EstadoLineaAlbaran>(lineaAlbaran.Estado.Id) : null;
                 lineaAlbaranAlbaran.IVA = lineaAlbaran.IVA != null ? RepositoryFactory.GetById<IVA>(lineaAlbaran.IVA.Id) : null;
                 lineaAlbaranAlbaran.IGIC = lineaAlbaran.IGIC != null ? RepositoryFactory.GetById<IGIC>(lineaAlbaran.IGIC.Id) : null;
                 albaran.Lineas.Add(lineaAlbaranAlbaran);
             }
             return albaran;
+        }
+
+        private Nota CopiarNota(Nota nota)
+        {
+            var newNota = NotaFactory.CreateNota();
+            newNota.Tipo = nota.Tipo != null ? RepositoryFactory.GetById<TipoNota>(nota.Tipo.Id) : null;
+            newNota.Contenido = nota.Contenido;
+            return newNota;
         }
         #endregion       
         #endregion

@@ -79,13 +79,6 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 				                          ? null
 				                          : RepositoryFactory.GetById<EstadoFactura>(dto.Estado.Id);
 
-			// Notes on the invoice are removed and not rebuilt here. Only line notes are mapped,
-			// in LineaFacturaEntityFromDto.
-			if (facturaComercial.Notas != null)
-			{
-				facturaComercial.Notas.Clear();
-			}
-
 			// Lines are replaced as a whole: any line that is not in the DTO is removed.
 			facturaComercial.Lineas.Clear();
 			foreach (LineaFacturaDto x in dto.Lineas)
@@ -113,6 +106,15 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 		public override void Delete(int entityId)
 		{
+			// Delivery notes made into this invoice are unlinked and saved before the base delete,
+			// so the removed invoice is not left referenced.
+			var albaranes = RepositoryFactory.GetAllMatching(new DirectSpecification<AlbaranComercial>(x => x.Factura.Id == entityId)).ToList();
+			foreach (var item in albaranes)
+			{
+				item.Factura = null;
+				RepositoryFactory.SaveOrUpdate(item);
+			}
+
 			base.Delete(entityId);
 		}
 
@@ -369,25 +371,40 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 			// source. The type is reloaded by Id.
 			foreach (Nota n in baseEntity.Notas)
 			{
-				var note = NotaFactory.CreateNota();
-				note.Tipo = n.Tipo == null ? null : RepositoryFactory.GetById<TipoNota>(n.Tipo.Id);
-				note.Contenido = n.Contenido;
-				result.Notas.Add(note);
+				result.Notas.Add(CopiarNota(n));
 			}
 
 			result.Estado = baseEntity.Estado;
 
-			// Copied lines are new entities that carry only Estado, IVA and IGIC. Other line
-			// values are not copied here.
+			// Copied lines are new entities with the line's values, article and warehouse, new
+			// copies of its notes, and its representatives, Estado, IVA and IGIC reloaded by Id.
 			foreach (LineaFactura l in baseEntity.Lineas)
 			{
 				LineaFactura lf=LineaFacturaFactory.CreateLineaFactura();
+				lf = lf.CopyPropertyValuesFromDto(l, true);
+				lf.Articulo = l.Articulo;
+				lf.AlmacenSalida = l.AlmacenSalida;
+				foreach (Nota n in l.Notas)
+				{
+					lf.Notas.Add(CopiarNota(n));
+				}
+				lf.Representante1 = l.Representante1 == null ? null : RepositoryFactory.GetById<RepresentanteComercial>(l.Representante1.Id);
+				lf.Representante2 = l.Representante2 == null ? null : RepositoryFactory.GetById<RepresentanteComercial>(l.Representante2.Id);
+				lf.Representante3 = l.Representante3 == null ? null : RepositoryFactory.GetById<RepresentanteComercial>(l.Representante3.Id);
 				lf.Estado = l.Estado == null ? null : RepositoryFactory.GetById<EstadoLineaFactura>(l.Estado.Id);
 				lf.IVA = l.IVA == null ? null : RepositoryFactory.GetById<IVA>(l.IVA.Id);
 				lf.IGIC = l.IGIC == null ? null : RepositoryFactory.GetById<IGIC>(l.IGIC.Id);
 				result.Lineas.Add(lf);
 			}
 			return result;
+		}
+
+		private Nota CopiarNota(Nota n)
+		{
+			var note = NotaFactory.CreateNota();
+			note.Tipo = n.Tipo == null ? null : RepositoryFactory.GetById<TipoNota>(n.Tipo.Id);
+			note.Contenido = n.Contenido;
+			return note;
 		}
 
 		/// <summary>

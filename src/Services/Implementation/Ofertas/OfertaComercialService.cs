@@ -601,8 +601,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         }
 
         /// <summary>
-        /// Builds an order line from an offer line DTO. Unlike the offer line copy, it does not
-        /// carry over IVA or IGIC.
+        /// Builds an order line from an offer line DTO, with its IVA and IGIC reloaded by Id as in
+        /// the offer line copy.
         /// </summary>
         private LineaPedido CopyLineaOfertaToPedido(LineaOfertaDto toClone)
         {
@@ -631,6 +631,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             ret.Representante1 = toClone.Representante1 == null ? null : this.RepositoryFactory.GetById<RepresentanteComercial>(toClone.Representante1.Id);
             ret.Representante2 = toClone.Representante2 == null ? null : this.RepositoryFactory.GetById<RepresentanteComercial>(toClone.Representante2.Id);
             ret.Representante3 = toClone.Representante3 == null ? null : this.RepositoryFactory.GetById<RepresentanteComercial>(toClone.Representante3.Id);
+            ret.IVA = toClone.IVA == null ? null : this.RepositoryFactory.GetById<IVA>(toClone.IVA.Id);
+            ret.IGIC = toClone.IGIC == null ? null : this.RepositoryFactory.GetById<IGIC>(toClone.IGIC.Id);
             return ret;
         }
 

@@ -290,8 +290,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             lineaClone.LineaPedidoAsociada = lineaPedido;
 
-            // The replicator call passes true as its third argument. The article, warehouse, notes
-            // and representatives are then assigned explicitly. The notes follow the same
+            // The replicator call passes true as its third argument. The article, warehouse, notes,
+            // representatives and taxes are then assigned explicitly. The notes follow the same
             // AplicarEnAlbaran rule as the entity overload.
             lineaClone = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(lineaClone, lineaPedido ,true);            
 
@@ -312,6 +312,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             lineaClone.Representante1 = lineaPedido.Representante1;
             lineaClone.Representante2 = lineaPedido.Representante2;
             lineaClone.Representante3 = lineaPedido.Representante3;
+
+            lineaClone.IVA = lineaPedido.IVA;
+            lineaClone.IGIC = lineaPedido.IGIC;
 
             // The link to the order line is set again at the end so the copy above cannot leave it
             // pointing elsewhere.
@@ -461,6 +464,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             nuevoAlbaran.Referencia = pedido.Referencia;
             nuevoAlbaran.UsuarioGrabado = pedido.UsuarioGrabado;
             nuevoAlbaran.FechaUltimaModificacion = System.DateTime.Now;
+            // A new delivery note always starts in the EstadoAlbaran with id 1.
+            nuevoAlbaran.Estado = this.RepositoryFactory.GetById<EstadoAlbaran>(1);
             nuevoAlbaran.SerieComercial = pedido.SerieComercial != null ? this.RepositoryFactory.GetById<SerieComercial>(pedido.SerieComercial.Id) : null;
             nuevoAlbaran.Cliente = pedido.Cliente != null ? this.RepositoryFactory.GetById<Cliente>(pedido.Cliente.Id) : null;
             nuevoAlbaran.Moneda = pedido.Moneda != null ? this.RepositoryFactory.GetById<Moneda>(pedido.Moneda.Id) : null;
@@ -495,11 +500,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             // This iterates the entity's lines, not the dto's. EntityFromDto rebuilds
             // pedidoEntity.Lineas before it calls this method, so the delivery note mirrors the
             // lines that were just mapped. Reordering those steps would copy stale or empty lines.
+            // Each line is taken out of stock, as a delivery note saved on its own is.
             foreach (var lineaPedido in pedidoEntity.Lineas)
             {
                 linea = this.CopyLineaPedidoToAlbaran(lineaPedido);
 
                 nuevoAlbaran.Lineas.Add(linea);
+                this.CalculoStockService.SalidaDeStock(linea.Articulo, linea.AlmacenSalida, linea.Cantidad, linea.Precio);
             }
 
             // The footer is computed only after every line and note has been added. The note is
