@@ -215,24 +215,11 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Null(e.Store.GetById<RecepcionCompra>(recepcion.Id));
             Assert.Equal(3, e.Store.GetAll<LineaCicloCompra>().Count());
             Assert.Equal(5, Stock(almacenA));
-        }
 
-        [Fact]
-        public void ElCodigoAsociadoEsElDelPropioDocumentoYNoElDeOtroConSuCodigo()
-        {
-            var pedido = Documento(pedidos.NewDto(), "1", 5);
-            pedido.CrearRecepcionCompra = true;
-            pedidos.Save(pedido);
-            var recepcion = Documento(recepciones.NewDto(), "1", 5);
-            recepcion.CrearFacturaCompra = true;
-            recepciones.Save(recepcion);
-
-            var pedidoAjeno = Documento(pedidos.NewDto(), "1", 1);
-            pedidoAjeno.Empresa = otraEmpresa;
-            var recepcionAjena = Documento(recepciones.NewDto(), "1", 1);
-            recepcionAjena.Empresa = otraEmpresa;
-            Assert.Null(pedidos.GetCodigoRecepcionAsociada(pedidos.Save(pedidoAjeno)));
-            Assert.Null(recepciones.GetCodigoFacturaAsociada(recepciones.Save(recepcionAjena)));
+            // Another company's order with the same code has no receipt of its own.
+            var ajeno = Documento(pedidos.NewDto(), "1", 1);
+            ajeno.Empresa = otraEmpresa;
+            Assert.Null(pedidos.GetCodigoRecepcionAsociada(pedidos.Save(ajeno)));
         }
 
         [Fact]
@@ -294,6 +281,11 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Single(facturas.GetById(1).Lineas);
             Assert.Equal(4, e.Store.GetAll<LineaCicloCompra>().Count());
             Assert.Equal(5, Stock(almacenA));
+
+            // Another company's receipt with the same code has no invoice of its own.
+            var ajena = Documento(recepciones.NewDto(), "1", 1);
+            ajena.Empresa = otraEmpresa;
+            Assert.Null(recepciones.GetCodigoFacturaAsociada(recepciones.Save(ajena)));
         }
 
         [Fact]
