@@ -321,10 +321,14 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             recepcion.CrearFacturaCompra = true;
             recepcion = recepciones.Save(recepcion);
             var generada = e.Store.GetById<RecepcionCompra>(recepcion.Id).FacturaCompra;
+            // The service makes one invoice a receipt; a second receipt is pointed at it in the store.
+            var segunda = e.Store.GetById<RecepcionCompra>(recepciones.Save(Documento(recepciones.NewDto(), "2", 1)).Id);
+            segunda.FacturaCompra = generada;
             facturas.Delete(generada.Id);
             Assert.Null(facturas.GetById(generada.Id));
             Assert.Null(recepciones.GetCodigoFacturaAsociada(recepcion));
-            Assert.Equal(2, e.Store.GetAll<LineaCicloCompra>().Count());
+            Assert.Null(segunda.FacturaCompra);
+            Assert.Equal(3, e.Store.GetAll<LineaCicloCompra>().Count());
         }
 
         [Fact]

@@ -130,20 +130,24 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             nueva.EmpresaParaContabilizar = otra;
             nueva.ActividadParaContabilizar = ajena.ProjectedAs<ActividadDto>();
             guardado.SeriesComerciales.Add(nueva);
+            var sinEmpresa = Serie(servicio, "C");
+            sinEmpresa.ActividadParaContabilizar = ajena.ProjectedAs<ActividadDto>();
+            guardado.SeriesComerciales.Add(sinEmpresa);
             var serieId = guardado.SeriesComerciales[0].Id;
             servicio.Save(guardado);
 
             var series = e.Store.GetById<EmpresaFacturacion>(guardado.Id).SeriesComerciales;
-            Assert.Equal(new[] { "A2", "B" }, series.Select(s => s.Serie));
+            Assert.Equal(new[] { "A2", "B", "C" }, series.Select(s => s.Serie));
             Assert.Equal(serieId, series[0].Id);
             Assert.Same(actividades[1], series[0].ActividadParaContabilizar);
             Assert.Same(ajena, series[1].ActividadParaContabilizar);
             Assert.Equal(otra.Id, series[1].EmpresaParaContabilizar.Id);
+            Assert.Same(ajena, series[2].ActividadParaContabilizar);
 
             var sinLista = servicio.GetById(empresa.Id);
             sinLista.SeriesComerciales = null;
             servicio.Save(sinLista);
-            Assert.Equal(2, e.Store.GetById<EmpresaFacturacion>(guardado.Id).SeriesComerciales.Count);
+            Assert.Equal(3, e.Store.GetById<EmpresaFacturacion>(guardado.Id).SeriesComerciales.Count);
         }
 
         [Fact]

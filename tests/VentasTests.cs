@@ -176,6 +176,13 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             return e.Store.GetById<Almacen>(almacen.Id).PaquetesArticulos.Single().Cantidad;
         }
 
+        // The validators refuse a line with no article, so the line loses it in the store, as a row the
+        // database holds from elsewhere would have none.
+        private void SinArticulo<T>(LineaCicloOPFDto linea) where T : LineaCicloOPF
+        {
+            e.Store.GetById<T>(linea.Id).Articulo = null;
+        }
+
         private void Segundo(CicloOPFDto dto, LineaCicloOPFDto linea)
         {
             dto.Cliente = cliente2;
@@ -488,7 +495,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             var dos = NuevaOferta();
             dos.FechaOferta = Marzo;
             Segundo(dos, dos.Lineas[0]);
-            ofertas.Save(dos);
+            SinArticulo<LineaOferta>(ofertas.Save(dos).Lineas[1]);
             string[] Listado(ClienteDto c = null, SerieComercialDto s = null, string n = null, DateTime? desde = null) =>
                 ofertas.GetListadoOfertasComerciales(empresa, c, s, n, desde ?? DateTime.MinValue, DateTime.MaxValue).Select(o => o.Codigo).ToArray();
 
@@ -499,6 +506,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(new[] { "2" }, Listado(desde: Febrero));
             var fila = ofertas.GetListadoOfertasComerciales(empresa, cliente, null, null, DateTime.MinValue, DateTime.MaxValue).Single();
             Assert.Equal(("C01 - Acme", "V", articulo.Id + " - Tornillo", 100.0), (fila.Cliente, fila.SerieComercial, fila.Lineas[0].Articulo, fila.Lineas[0].Importe));
+            Assert.Equal("", ofertas.GetListadoOfertasComerciales(empresa, cliente2, null, null, DateTime.MinValue, DateTime.MaxValue).Single().Lineas[1].Articulo);
         }
 
         [Fact]
@@ -509,7 +517,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             var uno = NuevoPedido();
             uno.FechaOferta = uno.FechaExpedicion = Enero;
             uno.Representante3 = representante;
-            pedidos.Save(uno);
+            SinArticulo<LineaPedido>(pedidos.Save(uno).Lineas[1]);
             var dos = NuevoPedido();
             dos.FechaOferta = dos.FechaExpedicion = Marzo;
             dos.Estado = Guardar(new EstadoPedido { Codigo = "2" }).ProjectedAs<EstadoPedidoDto>();
@@ -533,6 +541,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(("C01 - Acme", "V", Enero, 228.0), (fila.Cliente, fila.SerieComercial, fila.FechaPedido.Value, fila.TotalPie));
             Assert.Equal("228,00", fila.TotalPieToString);
             Assert.Equal((articulo.Id + " - Tornillo", "Central", 100.0), (fila.Lineas[0].Articulo, fila.Lineas[0].Almacen, fila.Lineas[0].Importe));
+            Assert.Equal("", fila.Lineas[1].Articulo);
         }
 
         [Fact]
@@ -540,7 +549,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         {
             var uno = NuevoAlbaran();
             uno.FechaOferta = Enero;
-            albaranes.Save(uno);
+            SinArticulo<LineaAlbaran>(albaranes.Save(uno).Lineas[0]);
             var dos = NuevoAlbaran();
             dos.FechaOferta = Marzo;
             Segundo(dos, dos.Lineas[0]);
@@ -557,6 +566,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             var porArticulo = albaranes.GetListadoAlbaranesComerciales(empresa, null, null, null, DateTime.MinValue, DateTime.MaxValue, articulo2);
             Assert.Equal(new[] { 0, 1 }, porArticulo.Select(a => a.Lineas.Count));
             Assert.Equal(("C02 - Bolt", "W", articulo2.Id + " - Tornillo"), (porArticulo[1].Cliente, porArticulo[1].SerieComercial, porArticulo[1].Lineas[0].Articulo));
+            Assert.Equal("", albaranes.GetListadoAlbaranesComerciales(empresa, cliente, null, null, DateTime.MinValue, DateTime.MaxValue, null).Single().Lineas[0].Articulo);
         }
 
         [Fact]
@@ -571,7 +581,7 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             dos.FechaEntrega = Marzo;
             dos.Lineas[0].Precio = 30;
             Segundo(dos, dos.Lineas[0]);
-            albaranes.Save(dos);
+            SinArticulo<LineaAlbaran>(albaranes.Save(dos).Lineas[0]);
             string[] Listado(ClienteDto c = null, SerieComercialDto s = null, string desde = null, string hasta = null, ArticuloDto a = null, double importeDesde = 0, int pendienteHasta = 0, DateTime? fechaDesde = null, AlmacenDto al = null) =>
                 albaranes.GetListadoLineasAlbaran(empresa, c, s, desde, hasta, a, importeDesde, 0, 0, pendienteHasta, fechaDesde ?? DateTime.MinValue, DateTime.MaxValue, al).Select(l => l.NumeroAlbaran).ToArray();
 
@@ -593,7 +603,9 @@ namespace Ralrolio.Evolution.Facturacion.Tests
         {
             var uno = NuevaFactura();
             uno.FechaEntregaFactura = Enero;
-            facturas.Save(uno);
+            uno = facturas.Save(uno);
+            SinArticulo<LineaFactura>(uno.Lineas[1]);
+            e.Store.GetById<FacturaComercial>(uno.Id).SerieComercial = null;
             var dos = NuevaFactura();
             dos.FechaEntregaFactura = Marzo;
             dos.Estado = Guardar(new EstadoFactura { Codigo = "2" }).ProjectedAs<EstadoFacturaDto>();
@@ -610,6 +622,8 @@ namespace Ralrolio.Evolution.Facturacion.Tests
             Assert.Equal(new[] { "2" }, Listado(desde: Febrero));
             var fila = facturas.GetListadoFacturasComerciales(empresa, cliente2, null, null, null, DateTime.MinValue, DateTime.MaxValue).Single();
             Assert.Equal(("C02 - Bolt", "W", articulo2.Id + " - Tornillo", "Norte"), (fila.Cliente, fila.SerieComercial, fila.Lineas[0].Articulo, fila.Lineas[0].Almacen));
+            var sinSerie = facturas.GetListadoFacturasComerciales(empresa, cliente, null, null, null, DateTime.MinValue, DateTime.MaxValue).Single();
+            Assert.Equal(("", "", articulo.Id + " - Tornillo"), (sinSerie.SerieComercial, sinSerie.Lineas[1].Articulo, sinSerie.Lineas[0].Articulo));
         }
     }
 }

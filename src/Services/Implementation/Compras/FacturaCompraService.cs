@@ -57,12 +57,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
 
         public override void Delete(int entityId)
         {
-            // A goods receipt can point at this invoice; that link is cleared and saved first so
-            // the invoice row is not still referenced when it is deleted. Only the first matching
-            // receipt is unlinked.
+            // Goods receipts can point at this invoice; each link is cleared and saved first so
+            // the invoice row is not still referenced when it is deleted.
             ISpecification<RecepcionCompra> specRecepcion = new DirectSpecification<RecepcionCompra>(x => x.FacturaCompra != null && x.FacturaCompra.Id == entityId);
-            RecepcionCompra recepcion = RepositoryFactory.GetAllMatching(specRecepcion).FirstOrDefault();
-            if (recepcion != null)
+            foreach (RecepcionCompra recepcion in RepositoryFactory.GetAllMatching(specRecepcion).ToList())
             {
                 recepcion.FacturaCompra = null;
                 RepositoryFactory.SaveOrUpdate(recepcion);

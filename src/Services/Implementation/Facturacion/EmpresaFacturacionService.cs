@@ -318,7 +318,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Fac
             if (cuentaDto.ActividadParaContabilizar == null)
                 cuenta.ActividadParaContabilizar = null;
             else
-                if (dto.Empresa.Id == cuentaDto.EmpresaParaContabilizar.Id)
+                if (cuentaDto.EmpresaParaContabilizar != null && dto.Empresa.Id == cuentaDto.EmpresaParaContabilizar.Id)
                     cuenta.ActividadParaContabilizar = entity.EmpresaConEjercicioFiscalYActividad.Actividades.Where(c => cuentaDto.ActividadParaContabilizar.IsTheSame(c)).FirstOrDefault();
                 else
                     cuenta.ActividadParaContabilizar = base.RepositoryFactory.GetById<Actividad>(cuentaDto.ActividadParaContabilizar.Id);

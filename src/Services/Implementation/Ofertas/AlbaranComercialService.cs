@@ -504,13 +504,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             // makes int.Parse throw.
             int numAlbaranDesde = string.IsNullOrEmpty(albaranDesde) || albaranDesde == "0" ? int.MinValue : int.Parse(albaranDesde);
             int numAlbaranHasta = string.IsNullOrEmpty(albaranHasta) || albaranHasta == "0" ? int.MaxValue : int.Parse(albaranHasta);
-            // When a bound is given, notes whose code is not all digits are excluded. A bound of
-            // "0" is not empty, so it still excludes codes that are not all digits, even though it
-            // imposes no numeric limit.
+            // When a bound is given, notes whose code is empty, not all digits or too long for an
+            // int are excluded. A bound of "0" is not empty, so it still excludes those codes, even
+            // though it imposes no numeric limit.
             var listado = albaranes.Where(c => (cliente == null || (c.Cliente != null && c.Cliente.Id == cliente.Id)) &&
                 (serie == null || (c.SerieComercial != null && c.SerieComercial.Id == serie.Id)) &&
-                (string.IsNullOrEmpty(albaranDesde) || (c.Codigo.All(char.IsDigit) && int.Parse(c.Codigo) >= numAlbaranDesde)) &&
-                (string.IsNullOrEmpty(albaranHasta) || (c.Codigo.All(char.IsDigit) && int.Parse(c.Codigo) <= numAlbaranHasta)))
+                (string.IsNullOrEmpty(albaranDesde) || (c.Codigo.All(char.IsDigit) && int.TryParse(c.Codigo, out int codigoDesde) && codigoDesde >= numAlbaranDesde)) &&
+                (string.IsNullOrEmpty(albaranHasta) || (c.Codigo.All(char.IsDigit) && int.TryParse(c.Codigo, out int codigoHasta) && codigoHasta <= numAlbaranHasta)))
                 .Select(c => new { Codigo = c.Codigo,
                                     ClienteString = c.Cliente == null ? string.Empty : string.Format("{0} - {1}", ((Tercero)c.Cliente).Codigo, ((Persona)c.Cliente).Nombre),
                                     SerieComercialString = c.SerieComercial != null ? 
@@ -529,7 +529,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                         // A zero in any amount or pending-quantity bound means that bound is not
                         // applied. Pending quantity is Cantidad minus CantidadEntregada, so 10
                         // ordered and 4 delivered gives 6.
-                        if ((articulo == null || lineas.Articulo.Id == articulo.Id) &&
+                        if ((articulo == null || (lineas.Articulo != null && lineas.Articulo.Id == articulo.Id)) &&
                         (importeDesde == 0 || lineas.Importe.CompareTo(importeDesde) >= 0) &&
                         (importeHasta == 0 || lineas.Importe.CompareTo(importeHasta) <= 0) &&
                         (cantidadPendienteDesde == 0 || (lineas.Cantidad - lineas.CantidadEntregada).CompareTo(cantidadPendienteDesde) >= 0) &&
@@ -604,13 +604,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 {
                     // A note is listed even when none of its lines match the article, and it then
                     // has an empty line list.
-                    if ((articulo == null || lineas.Articulo.Id == articulo.Id))
+                    if ((articulo == null || (lineas.Articulo != null && lineas.Articulo.Id == articulo.Id)))
                     {
                         a.Lineas.Add(new LineaAlbaranListadoDto
                         {
                             AlmacenSalida = lineas.AlmacenSalida == null ? string.Empty : lineas.AlmacenSalida.Nombre,
                             Cantidad = lineas.Cantidad,
-                            Articulo = string.Format("{0} - {1}", lineas.Articulo.Id, lineas.DescripcionArticulo),
+                            Articulo = lineas.Articulo == null ? string.Empty : string.Format("{0} - {1}", lineas.Articulo.Id, lineas.DescripcionArticulo),
                             FechaEntregaOfertada = lineas.FechaEntregaOfertada,
                             Importe = lineas.Importe,
                             Precio = lineas.Precio

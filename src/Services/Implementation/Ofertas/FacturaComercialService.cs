@@ -317,18 +317,17 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 				var dto = new FacturaComercialListadoDto();
 
 					dto.Codigo = item.Codigo;
-					// Cliente and SerieComercial are dereferenced without a null check, so every
-					// listed invoice needs both.
+					// Cliente is dereferenced without a null check, so every listed invoice needs
+					// one. A missing SerieComercial becomes an empty string.
 					dto.Cliente = string.Format("{0} - {1}", item.Cliente.Codigo, item.Cliente.Nombre);
-				    dto.SerieComercial = item.SerieComercial.Serie;
+				    dto.SerieComercial = item.SerieComercial == null ? string.Empty : item.SerieComercial.Serie;
 					dto.Lineas=new List<LineaFacturaComercialListadoDto>();
 
-					// Each line needs a non-null Articulo. A missing AlmacenSalida becomes an
-					// empty string.
+					// A missing Articulo or AlmacenSalida becomes an empty string.
 					foreach (LineaFactura lin in item.Lineas)
 				dto.Lineas.Add (new LineaFacturaComercialListadoDto
 				{
-					Articulo =string.Format("{0} - {1}", lin.Articulo.Id, lin.DescripcionArticulo),
+					Articulo =lin.Articulo==null ? string.Empty : string.Format("{0} - {1}", lin.Articulo.Id, lin.DescripcionArticulo),
 					Almacen=lin.AlmacenSalida==null ? string.Empty : lin.AlmacenSalida.Nombre,
 					Cantidad=lin.Cantidad,
 					FechaEntrega = lin.FechaEntregaOfertada,

@@ -90,17 +90,16 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             // The new values are applied after the old ones were reversed. For example, editing a
             // type "1" movement from 10 to 12 units leaves the destination 2 units higher in
-            // total. dto.Tipo is read here without a null check, even though Tipo may have been
-            // set to null just above.
-            if (dto.Tipo.Codigo.CompareTo("1") == 0)
+            // total. A DTO with no type books nothing here and is refused by the validator.
+            if (dto.Tipo?.Codigo.CompareTo("1") == 0)
             {
                 CalculoStockService.EntradaDeStock(entityToUpdate.Articulo, entityToUpdate.AlmacenDestino, entityToUpdate.Cantidad, entityToUpdate.Precio);
             }
-            else if (dto.Tipo.Codigo.CompareTo("2") == 0)
+            else if (dto.Tipo?.Codigo.CompareTo("2") == 0)
             {
                 CalculoStockService.SalidaDeStock(entityToUpdate.Articulo, entityToUpdate.AlmacenOrigen, entityToUpdate.Cantidad, entityToUpdate.Precio);
             }
-            else if (dto.Tipo.Codigo.CompareTo("3") == 0)
+            else if (dto.Tipo?.Codigo.CompareTo("3") == 0)
             {
                 // A transfer (type "3") takes the quantity out of the origin and puts the same
                 // quantity and price into the destination.

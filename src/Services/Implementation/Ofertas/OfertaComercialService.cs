@@ -465,13 +465,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 dto.SerieComercial = item.SerieComercialString;
                 dto.Lineas = new List<LineaOfertaComercialListadoDto>();
                 // Each listing row carries the offer's lines with display text, where the article
-                // is shown as its Id followed by the line's description.
+                // is shown as its Id followed by the line's description, or empty with no article.
                 foreach (var line in item.Lineas)
                     dto.Lineas.Add(new LineaOfertaComercialListadoDto()
                     {
                         Almacen = line.AlmacenSalida == null ? String.Empty : line.AlmacenSalida.Nombre,
                         Cantidad = line.Cantidad,
-                        Articulo = String.Format("{0} - {1}", line.Articulo.Id, line.DescripcionArticulo),
+                        Articulo = line.Articulo == null ? String.Empty : String.Format("{0} - {1}", line.Articulo.Id, line.DescripcionArticulo),
                         FechaEntrega = line.FechaEntregaOfertada,
                         Importe = line.Importe,
                         Precio = line.Precio

@@ -805,7 +805,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
                 if (articulo != null)
                 {
-                    var filtrado = linea.Lineas.Where(item => item.Articulo.Id == articulo.Id);
+                    var filtrado = linea.Lineas.Where(item => item.Articulo != null && item.Articulo.Id == articulo.Id);
                     tieneArticulo = filtrado.Count() > 0;
                 }
 
@@ -814,8 +814,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
                 if (familia != null)
                 {
-                    // Lines whose article has no family never match the family filter.
-                    var filtrado = linea.Lineas.Where(item => item.Articulo.Familia != null && item.Articulo.Familia.Id == familia.Id);
+                    // Lines with no article, or whose article has no family, never match the family filter.
+                    var filtrado = linea.Lineas.Where(item => item.Articulo != null && item.Articulo.Familia != null && item.Articulo.Familia.Id == familia.Id);
                     tieneFamilia = filtrado.Count() > 0;
                 }
 
@@ -836,7 +836,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                     {
                         printLinea.Lineas.Add(new LineaPedidoComercialListadoDto()
                         {
-                            Articulo = $"{pedidoLinea.Articulo.Id} - {pedidoLinea.DescripcionArticulo}",
+                            Articulo = pedidoLinea.Articulo == null ? string.Empty : $"{pedidoLinea.Articulo.Id} - {pedidoLinea.DescripcionArticulo}",
                             Cantidad = pedidoLinea.Cantidad,
                             Almacen = pedidoLinea.AlmacenSalida == null ? string.Empty : pedidoLinea.AlmacenSalida.Nombre,
                             FechaLlegadaClienteReq = pedidoLinea.FechaLlegadaClienteReq,
