@@ -40,11 +40,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
         /// </summary>
         public bool TieneReferenciasAsociadas(PeriodoFacturacionDto dto)
         {
-            var returnValue = false;
             var clientes = RepositoryFactory.GetAll<ClienteDatos>().Where(c => c.PeriodoFacturacion.Id == dto.Id);
-            returnValue = clientes.Count() > 0;
-
-            return returnValue;
+            return clientes.Count() > 0;
         }
 
         /// <summary>

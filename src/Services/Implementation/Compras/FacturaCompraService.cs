@@ -95,15 +95,15 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
             else
                 entity = RepositoryFactory.GetById<FacturaCompra>(dto.Id);
 
-            entity = entity.CopyPropertyValuesFromDto(dto) as FacturaCompra;
+            entity = entity.CopyPropertyValuesFromDto(dto);
 
             // The purchase-cycle fields are filled after the plain property copy so the base class
             // mapping takes precedence.
-            entity = base.EntityCicloCompraFromDto(entity, dto) as FacturaCompra;
+            entity = base.EntityCicloCompraFromDto(entity, dto);
 
             // The state is reloaded by Id from the repository instead of taken from the DTO, so
             // the entity holds a persisted EstadoFacturaCompra.
-            entity.Estado = RepositoryFactory.GetById<EstadoFacturaCompra>(dto.Estado.Id) as EstadoCicloCompra;
+            entity.Estado = RepositoryFactory.GetById<EstadoFacturaCompra>(dto.Estado.Id);
 
             return entity;
         }

@@ -143,7 +143,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
             entity = entity.CopyPropertyValuesFromDto(dto);
 
             // Copia ciclo compra
-            entity = (RecepcionCompra)EntityCicloCompraFromDto(entity, dto);
+            entity = EntityCicloCompraFromDto(entity, dto);
 
             if (dto.CrearFacturaCompra)
             {

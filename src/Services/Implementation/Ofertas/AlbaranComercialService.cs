@@ -79,7 +79,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             }
 
             
-            cicloOPF = (AlbaranComercial)EntityCicloOPFFromDto(cicloOPF, dto);
+            cicloOPF = EntityCicloOPFFromDto(cicloOPF, dto);
             cicloOPF = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(cicloOPF, dto);
             cicloOPF.Estado = (dto.Estado != null) ? RepositoryFactory.GetById<EstadoAlbaran>(dto.Estado.Id) : null;
             // Lines are rebuilt from the DTO. A line that is no longer in the DTO drops out of the
@@ -512,7 +512,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 (string.IsNullOrEmpty(albaranDesde) || (c.Codigo.All(char.IsDigit) && int.TryParse(c.Codigo, out int codigoDesde) && codigoDesde >= numAlbaranDesde)) &&
                 (string.IsNullOrEmpty(albaranHasta) || (c.Codigo.All(char.IsDigit) && int.TryParse(c.Codigo, out int codigoHasta) && codigoHasta <= numAlbaranHasta)))
                 .Select(c => new { Codigo = c.Codigo,
-                                    ClienteString = c.Cliente == null ? string.Empty : string.Format("{0} - {1}", ((Tercero)c.Cliente).Codigo, ((Persona)c.Cliente).Nombre),
+                                    ClienteString = c.Cliente == null ? string.Empty : string.Format("{0} - {1}", c.Cliente.Codigo, c.Cliente.Nombre),
                                     SerieComercialString = c.SerieComercial != null ? 
                                         c.SerieComercial.ToString()
                                         : string.Empty,
@@ -564,9 +564,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 }
             }
 
-            IList<LineaAlbaranListadoDto> retvalue = retVal;
-
-            return retvalue;
+            return retVal;
         }
 
         public IList<AlbaranComercialListadoDto> GetListadoAlbaranesComerciales(EmpresaDto empresa, ClienteDto cliente, SerieComercialDto serie, string numeroAlbaran,
@@ -585,7 +583,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 .Select(c => new
                 {
                     Codigo = c.Codigo,
-                    ClienteString = c.Cliente == null ? string.Empty : string.Format("{0} - {1}", ((Tercero)c.Cliente).Codigo, ((Persona)c.Cliente).Nombre),
+                    ClienteString = c.Cliente == null ? string.Empty : string.Format("{0} - {1}", c.Cliente.Codigo, c.Cliente.Nombre),
                     SerieComercialString = c.SerieComercial != null ? 
                         c.SerieComercial.ToString()
                         : string.Empty,

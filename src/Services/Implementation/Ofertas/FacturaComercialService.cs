@@ -69,7 +69,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 				                    ? FacturaComercialFactory.CreateFacturaComercial()
 				                    : RepositoryFactory.GetById<FacturaComercial>(dto.Id);
 
-			facturaComercial = EntityCicloOPFFromDto(facturaComercial,dto) as FacturaComercial;
+			facturaComercial = EntityCicloOPFFromDto(facturaComercial,dto);
 			facturaComercial = facturaComercial.CopyPropertyValuesFromDto(dto);
 
 

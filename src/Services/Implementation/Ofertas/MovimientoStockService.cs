@@ -159,9 +159,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             // There is no overflow check, so a stored code of Int32.MaxValue wraps to a negative
             // number. Two callers running at the same time can get the same value.
-            Int32 nextCodigo = idMaxCodigo + 1;
-
-            return nextCodigo;
+            return idMaxCodigo + 1;
         }
 
         public IList<MovimientoStockListDto> GetAllMovimientosStockByEmpresa(EmpresaDto Empresa)

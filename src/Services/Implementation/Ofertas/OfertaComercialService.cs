@@ -69,7 +69,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             // The shared document fields are copied first, and then the offer's own properties are
             // copied on top of them.
-            entity = (OfertaComercial)base.EntityCicloOPFFromDto(entity, dto);
+            entity = base.EntityCicloOPFFromDto(entity, dto);
 
             entity = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(entity, dto);
 
@@ -169,8 +169,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             entity.PieImporte.Clear();
             foreach (PieLineaImporteDto item in pieDto.PieImporte)
             {
-                PieLineaImporte ent = null;
-                ent = item.IsNew ? PieLineaImporteFactory.CreatePieLineaImporte() : this.RepositoryFactory.GetById<PieLineaImporte>(item.Id);
+                PieLineaImporte ent = item.IsNew ? PieLineaImporteFactory.CreatePieLineaImporte() : this.RepositoryFactory.GetById<PieLineaImporte>(item.Id);
                 ent = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(ent, item);
                 entity.PieImporte.Add(ent);
             }
@@ -178,8 +177,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             entity.PieRetencion.Clear();
             foreach (PieLineaRetencionDto item in pieDto.PieRetencion)
             {
-                PieLineaRetencion ent = null;
-                ent = item.IsNew ? PieLineaRetencionFactory.CreatePieLineaRetencion() : this.RepositoryFactory.GetById<PieLineaRetencion>(item.Id);
+                PieLineaRetencion ent = item.IsNew ? PieLineaRetencionFactory.CreatePieLineaRetencion() : this.RepositoryFactory.GetById<PieLineaRetencion>(item.Id);
                 ent = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(ent, item);
                 entity.PieRetencion.Add(ent);
             }
@@ -442,7 +440,6 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             var Ofertas = this.RepositoryFactory.GetAllMatching<OfertaComercial>(where).ToList();
             List<OfertaComercialListadoDto> ofertasListadosDto = new List<OfertaComercialListadoDto>();
-            IList<OfertaComercialListadoDto> result;
 
             // The customer and series filters are checked again in memory, which also drops offers
             // whose customer or series is missing while a filter on that field is set.
@@ -478,9 +475,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                     });
                 ofertasListadosDto.Add(dto);
             }
-            result = ofertasListadosDto;
-
-            return result;
+            return ofertasListadosDto;
         }
 
         #endregion

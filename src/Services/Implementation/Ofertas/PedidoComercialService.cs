@@ -127,7 +127,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             // The cycle-level fields are mapped first. The generic replicator then copies the
             // simple properties over the result.
-            pedidoEntity = (PedidoComercial)this.EntityCicloOPFFromDto(pedidoEntity, dto);
+            pedidoEntity = this.EntityCicloOPFFromDto(pedidoEntity, dto);
 
             pedidoEntity = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(pedidoEntity, dto);           
 
@@ -387,8 +387,6 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             PieLineaImporte lineaImporte;
             foreach (var lineaDto in pieDto.PieImporte)
             {
-                lineaImporte = null;
-
                 lineaImporte = lineaDto.IsNew ? PieLineaImporteFactory.CreatePieLineaImporte() : RepositoryFactory.GetById<PieLineaImporte>(lineaDto.Id);
 
                 lineaImporte = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(lineaImporte, lineaDto);
@@ -400,8 +398,6 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             PieLineaRetencion lineaRetencion;
             foreach (var lineaDto in pieDto.PieRetencion)
             {
-                lineaRetencion = null;
-
                 lineaRetencion = lineaDto.IsNew ? PieLineaRetencionFactory.CreatePieLineaRetencion() : RepositoryFactory.GetById<PieLineaRetencion>(lineaDto.Id);
 
                 lineaRetencion = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(lineaRetencion, lineaDto);
