@@ -119,8 +119,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
         /// </summary>
         protected override bool Validate(AgenciaTransporte entity)
         {
-            var valTarifaCaminantesValidator = new AgenciaTransporteValidator();
-            var validationResult = valTarifaCaminantesValidator.Validate(entity);
+            var validator = new AgenciaTransporteValidator();
+            var validationResult = validator.Validate(entity);
             return validationResult != null && validationResult.IsValid;
         }
 

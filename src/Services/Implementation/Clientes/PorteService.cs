@@ -58,8 +58,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
 
         public override PorteDto NewDto()
         {
-            var dto = PorteFactory.CreatePorte();
-            return dto.ProjectedAs<PorteDto>(TypeAdapter);
+            var entity = PorteFactory.CreatePorte();
+            return entity.ProjectedAs<PorteDto>(TypeAdapter);
         }
 
         protected override bool Validate(Porte entity)

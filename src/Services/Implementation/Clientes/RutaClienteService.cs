@@ -79,8 +79,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
 
         public override RutaClienteDto NewDto()
         {
-            var dto = RutaClienteFactory.CreateRutaCliente();
-            return dto.ProjectedAs<RutaClienteDto>(TypeAdapter);
+            var entity = RutaClienteFactory.CreateRutaCliente();
+            return entity.ProjectedAs<RutaClienteDto>(TypeAdapter);
         }
 
         protected override bool Validate(RutaCliente entity)

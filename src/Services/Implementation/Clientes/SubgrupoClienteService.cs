@@ -56,9 +56,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
       /// </summary>
       public IList<Ralrolio.Evolution.Application.Dto.Clientes.SubgrupoClienteDto> GetAllSubgrupoClienteByEmpresa(Ralrolio.Evolution.Application.Dto.Empresas.EmpresaDto empresa) {
          var specification = new DirectSpecification<SubgrupoCliente>(x => x.Empresa.Id == empresa.Id);
-         var dtos = this.RepositoryFactory.GetAllMatching(specification).ToList();
+         var entities = this.RepositoryFactory.GetAllMatching(specification).ToList();
 
-         return dtos.ProjectedAsCollection<Ralrolio.Evolution.Domain.Entities.Clientes.SubgrupoCliente, Ralrolio.Evolution.Application.Dto.Clientes.SubgrupoClienteDto>(this.TypeAdapter);
+         return entities.ProjectedAsCollection<Ralrolio.Evolution.Domain.Entities.Clientes.SubgrupoCliente, Ralrolio.Evolution.Application.Dto.Clientes.SubgrupoClienteDto>(this.TypeAdapter);
       }
 
 

@@ -57,9 +57,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
       /// </summary>
       public IList<Ralrolio.Evolution.Application.Dto.Clientes.TipoClienteDto> GetAllTipoClienteByEmpresa(Ralrolio.Evolution.Application.Dto.Empresas.EmpresaDto empresa) {
          var specification = new DirectSpecification<TipoCliente>(x => x.Empresa.Id == empresa.Id);
-         var dtos = this.RepositoryFactory.GetAllMatching(specification).ToList();
+         var entities = this.RepositoryFactory.GetAllMatching(specification).ToList();
 
-         return dtos.ProjectedAsCollection<Ralrolio.Evolution.Domain.Entities.Clientes.TipoCliente, Ralrolio.Evolution.Application.Dto.Clientes.TipoClienteDto>(this.TypeAdapter);
+         return entities.ProjectedAsCollection<Ralrolio.Evolution.Domain.Entities.Clientes.TipoCliente, Ralrolio.Evolution.Application.Dto.Clientes.TipoClienteDto>(this.TypeAdapter);
       }
 
 

@@ -55,14 +55,14 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Cli
         #region BaseService Implementation
         public override TipoProveedorDto Clone(int entityId)
         {
-            TipoProveedor TipoProveedor = RepositoryFactory.GetById<TipoProveedor>(entityId);
+            TipoProveedor tipoProveedor = RepositoryFactory.GetById<TipoProveedor>(entityId);
 
             TipoProveedor newTipoProveedor = TipoProveedorFactory.CreateTipoProveedor();
             // Copies into a fresh entity, so the copy gets its own identity once saved.
-            newTipoProveedor = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto<TipoProveedor, TipoProveedor>(newTipoProveedor, TipoProveedor, true);
+            newTipoProveedor = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto<TipoProveedor, TipoProveedor>(newTipoProveedor, tipoProveedor, true);
             // The company is loaded again by id, so the copy refers to the stored company rather
             // than the source's reference.
-            newTipoProveedor.Empresa = RepositoryFactory.GetById<Evolution.Domain.Entities.Empresas.Empresa>(TipoProveedor.Empresa.Id);
+            newTipoProveedor.Empresa = RepositoryFactory.GetById<Evolution.Domain.Entities.Empresas.Empresa>(tipoProveedor.Empresa.Id);
             
             // Clone writes the copy straight away, so each call adds a stored category.
             RepositoryFactory.SaveOrUpdate(newTipoProveedor);
