@@ -183,9 +183,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
 
         public override IList<TipoNotaDto> GetTiposNota(EmpresaDto empresa)
         {
-            DirectSpecification<TipoNota> specEsum =
+            DirectSpecification<TipoNota> specTipoNota =
                     new DirectSpecification<TipoNota>(x => x.Empresa.Id == empresa.Id && x.AplicarEnProveedor);
-            return RepositoryFactory.GetAllMatching<TipoNota>(specEsum).ProjectedAsCollection<TipoNotaDto>();
+            return RepositoryFactory.GetAllMatching<TipoNota>(specTipoNota).ProjectedAsCollection<TipoNotaDto>();
         }
 
         public override IList<SerieComercialDto> GetSeriesComerciales(EmpresaDto empresa)

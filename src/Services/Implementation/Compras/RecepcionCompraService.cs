@@ -249,13 +249,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
 
             // Only the first billing record of the company is read. When it has none, the method
             // returns an empty list instead of null.
-            var empresaFacturacion = this.RepositoryFactory.GetAllMatching(specification).Select(c => c.SeriesComerciales).FirstOrDefault();
+            var series = this.RepositoryFactory.GetAllMatching(specification).Select(c => c.SeriesComerciales).FirstOrDefault();
 
-            if (empresaFacturacion == null)
+            if (series == null)
                 return new List<SerieComercialDto>();
 
             // Only series that are flagged for purchases are returned.
-            return empresaFacturacion.Where( (SerieComercial c ) => c.Compras ).ProjectedAsCollection<SerieComercial, SerieComercialDto>();
+            return series.Where( (SerieComercial c ) => c.Compras ).ProjectedAsCollection<SerieComercial, SerieComercialDto>();
         }
 
         public override MonedaDto GetMonedaPorDefecto(EmpresaDto empresa)
@@ -264,12 +264,12 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
                 new DirectSpecification<Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
                 x => x.Empresa.Id == empresa.Id);
 
-            var empresaFacturacion =
+            var moneda =
                 RepositoryFactory.GetAllMatching(specification).Select(c => c.Moneda).FirstOrDefault();
 
             // When the company has no billing currency set, the currency with id 1 is used.
-            return empresaFacturacion != null
-                ? empresaFacturacion.ProjectedAs<MonedaDto>(TypeAdapter)
+            return moneda != null
+                ? moneda.ProjectedAs<MonedaDto>(TypeAdapter)
                 : RepositoryFactory.GetById<Moneda>(1).ProjectedAs<MonedaDto>(TypeAdapter);
         }
 
@@ -329,7 +329,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
 
             var resultMatching = recepcionesCompra.ToList();
 
-            foreach (RecepcionCompra entitie in resultMatching)
+            foreach (RecepcionCompra recepcion in resultMatching)
             {
                 // The article filter is applied in memory after loading: a receipt is kept only
                 // when at least one of its lines uses that article.
@@ -338,7 +338,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
                 {     
 
                     var lineasFiltradas =
-                        entitie.Lineas.
+                        recepcion.Lineas.
                         Where(item => item.Articulo.Id == articulo.Id);
 
                     tieneArticulosEnCiclo = lineasFiltradas.Count() > 0;
@@ -348,21 +348,21 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Com
                 {
                     RecepcionCompraListadoDto resultItem = new RecepcionCompraListadoDto();
 
-                    resultItem.Numero = entitie.Codigo;
-                    resultItem.Proveedor = string.Format("{0} - {1}", entitie.Proveedor.Codigo, entitie.Proveedor.Nombre);
-                    resultItem.Serie = entitie.SerieComercial.Serie;
+                    resultItem.Numero = recepcion.Codigo;
+                    resultItem.Proveedor = string.Format("{0} - {1}", recepcion.Proveedor.Codigo, recepcion.Proveedor.Nombre);
+                    resultItem.Serie = recepcion.SerieComercial.Serie;
                     // A missing destination warehouse shows as an empty string. The supplier,
                     // series and state are assumed to be present.
-                    resultItem.Almacen = entitie.AlmacenDestino == null ? string.Empty : entitie.AlmacenDestino.Nombre;
-                    resultItem.Estado = string.Format("{0} - {1}", entitie.Estado.Codigo, entitie.Estado.Descripcion);
-                    resultItem.FechaRecepcion = entitie.FechaRecepcion;
-                    resultItem.FechaRecepcionPrevista = entitie.FechaRecepcionPrevista;
-                    resultItem.FechaRecepcionConfirmada = entitie.FechaRecepcionConfirmada;
-                    resultItem.FechaRecepcionReal = entitie.FechaRecepcionReal;
-                    resultItem.TotalPie = entitie.Lineas.Sum(l => l.Importe);
+                    resultItem.Almacen = recepcion.AlmacenDestino == null ? string.Empty : recepcion.AlmacenDestino.Nombre;
+                    resultItem.Estado = string.Format("{0} - {1}", recepcion.Estado.Codigo, recepcion.Estado.Descripcion);
+                    resultItem.FechaRecepcion = recepcion.FechaRecepcion;
+                    resultItem.FechaRecepcionPrevista = recepcion.FechaRecepcionPrevista;
+                    resultItem.FechaRecepcionConfirmada = recepcion.FechaRecepcionConfirmada;
+                    resultItem.FechaRecepcionReal = recepcion.FechaRecepcionReal;
+                    resultItem.TotalPie = recepcion.Lineas.Sum(l => l.Importe);
 
                     resultItem.Lineas = new List<LineaRecepcionCompraListadoDto>();
-                    foreach (var linea in entitie.Lineas)
+                    foreach (var linea in recepcion.Lineas)
                     {
                         resultItem.Lineas.Add(
                             new LineaRecepcionCompraListadoDto()

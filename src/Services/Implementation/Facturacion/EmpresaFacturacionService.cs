@@ -212,13 +212,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Fac
             // Here entityId is a company id, not a profile id. The company is cloned first and the
             // invoicing values are copied from its existing profile when there is one. Otherwise
             // the clone gets a fresh default profile.
-            var c = CloneEmpresa(RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Empresas.Empresa>(entityId));
+            var empresa = CloneEmpresa(RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Empresas.Empresa>(entityId));
 
             DirectSpecification<EmpresaFacturacion> spec = new DirectSpecification<EmpresaFacturacion>(x => x.Empresa.Id == entityId);
             EmpresaFacturacion result = RepositoryFactory.GetAllMatching(spec).FirstOrDefault();
 
             EmpresaFacturacion entity = EmpresaFacturacionFactory.CreateEmpresa();
-            entity.AssignEmpresa(c);
+            entity.AssignEmpresa(empresa);
 
             if (result != null)
                 entity = entity.CopyPropertyValuesFromDto(result, true);
@@ -282,53 +282,53 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Fac
             {
                 // All series are resolved from the DTOs before the collection is cleared, so
                 // existing series are loaded by id while they are still attached.
-                List<SerieComercial> cuentas = new List<Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial>();
+                List<SerieComercial> series = new List<Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial>();
 
-                foreach (var cuenta in dto.SeriesComerciales)
-                    cuentas.Add(GetSerieComercialFromDto(cuenta, entity, dto));
+                foreach (var serieDto in dto.SeriesComerciales)
+                    series.Add(GetSerieComercialFromDto(serieDto, entity, dto));
 
                 if (entity.SeriesComerciales != null)
                     entity.SeriesComerciales.Clear();
 
-                foreach (var cuenta in cuentas)
-                    entity.AddSerieComercial(cuenta);
+                foreach (var serie in series)
+                    entity.AddSerieComercial(serie);
             }
         }
 
-        private Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial GetSerieComercialFromDto(Ralrolio.Evolution.Application.Dto.Facturacion.Articulos.SerieComercialDto cuentaDto, EmpresaFacturacion entity, EmpresaFacturacionDto dto)
+        private Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial GetSerieComercialFromDto(Ralrolio.Evolution.Application.Dto.Facturacion.Articulos.SerieComercialDto serieDto, EmpresaFacturacion entity, EmpresaFacturacionDto dto)
         {
-            Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial cuenta;
+            Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial serie;
 
             // First check if entity needs to be new
-            if (cuentaDto.IsNew)
-                cuenta = SerieComercialFactory.CreateSerieComercial();
+            if (serieDto.IsNew)
+                serie = SerieComercialFactory.CreateSerieComercial();
             else
-                cuenta = this.GetSerieComercial(cuentaDto.Id);
+                serie = this.GetSerieComercial(serieDto.Id);
 
             // Now copy values from source to entity
-            cuenta = cuenta.CopyPropertyValuesFromDto(cuentaDto);
+            serie = serie.CopyPropertyValuesFromDto(serieDto);
 
             // Each reference is resolved through the repository by id, so only the id of the
             // referenced DTO matters and a null DTO clears the reference.
-            if (cuentaDto.EmpresaParaContabilizar == null)
-                cuenta.EmpresaParaContabilizar = null;
+            if (serieDto.EmpresaParaContabilizar == null)
+                serie.EmpresaParaContabilizar = null;
             else
-                cuenta.EmpresaParaContabilizar = base.RepositoryFactory.GetById<Empresa>(cuentaDto.EmpresaParaContabilizar.Id);
+                serie.EmpresaParaContabilizar = base.RepositoryFactory.GetById<Empresa>(serieDto.EmpresaParaContabilizar.Id);
 
-            if (cuentaDto.ActividadParaContabilizar == null)
-                cuenta.ActividadParaContabilizar = null;
+            if (serieDto.ActividadParaContabilizar == null)
+                serie.ActividadParaContabilizar = null;
             else
-                if (cuentaDto.EmpresaParaContabilizar != null && dto.Empresa.Id == cuentaDto.EmpresaParaContabilizar.Id)
-                    cuenta.ActividadParaContabilizar = entity.EmpresaConEjercicioFiscalYActividad.Actividades.Where(c => cuentaDto.ActividadParaContabilizar.IsTheSame(c)).FirstOrDefault();
+                if (serieDto.EmpresaParaContabilizar != null && dto.Empresa.Id == serieDto.EmpresaParaContabilizar.Id)
+                    serie.ActividadParaContabilizar = entity.EmpresaConEjercicioFiscalYActividad.Actividades.Where(c => serieDto.ActividadParaContabilizar.IsTheSame(c)).FirstOrDefault();
                 else
-                    cuenta.ActividadParaContabilizar = base.RepositoryFactory.GetById<Actividad>(cuentaDto.ActividadParaContabilizar.Id);
+                    serie.ActividadParaContabilizar = base.RepositoryFactory.GetById<Actividad>(serieDto.ActividadParaContabilizar.Id);
 
-            if (cuentaDto.Impuesto == null)
-                cuenta.Impuesto = null;
+            if (serieDto.Impuesto == null)
+                serie.Impuesto = null;
             else
-                cuenta.Impuesto = base.RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Facturacion.Impuesto>(cuentaDto.Impuesto.Id);
+                serie.Impuesto = base.RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Facturacion.Impuesto>(serieDto.Impuesto.Id);
 
-            return cuenta;
+            return serie;
         }
 
         private Ralrolio.Evolution.Domain.Entities.Facturacion.SerieComercial GetSerieComercial(int id)
