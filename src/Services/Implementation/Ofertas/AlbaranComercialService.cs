@@ -121,44 +121,44 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
         public override void Delete(int entityId)
         {
-            var obj = RepositoryFactory.GetById<AlbaranComercial>(entityId);
+            var albaran = RepositoryFactory.GetById<AlbaranComercial>(entityId);
 
             // Notes and every reference are cleared and the note is saved before deletion, so no
             // association is still attached when the base delete removes the row.
-            obj.Notas.Clear();
-            obj.AlmacenOrigen = null;
-            obj.Cliente = null;
-            obj.DomicilioDestino = null;
-            obj.Empresa = null;
-            obj.Estado = null;
-            obj.Factura = null;
-            obj.FormaPago = null;
-            obj.Idioma = null;
-            obj.Moneda = null;
-            obj.Pie = null;
-            obj.Representante1 = null;
-            obj.Representante2 = null;
-            obj.Representante3 = null;
-            obj.SerieComercial = null;
-            obj.TarifaDescuentos = null;
-            obj.TarifaPrecios = null;
-            obj.TipoEfecto = null;
-            obj.TipoOperacionVentaIGIC = null;
-            obj.TipoOperacionVentaIVA = null;
-            obj.ViaEnvio = null;
+            albaran.Notas.Clear();
+            albaran.AlmacenOrigen = null;
+            albaran.Cliente = null;
+            albaran.DomicilioDestino = null;
+            albaran.Empresa = null;
+            albaran.Estado = null;
+            albaran.Factura = null;
+            albaran.FormaPago = null;
+            albaran.Idioma = null;
+            albaran.Moneda = null;
+            albaran.Pie = null;
+            albaran.Representante1 = null;
+            albaran.Representante2 = null;
+            albaran.Representante3 = null;
+            albaran.SerieComercial = null;
+            albaran.TarifaDescuentos = null;
+            albaran.TarifaPrecios = null;
+            albaran.TipoEfecto = null;
+            albaran.TipoOperacionVentaIGIC = null;
+            albaran.TipoOperacionVentaIVA = null;
+            albaran.ViaEnvio = null;
 
             // Each line's delivered quantity is given back: it is subtracted from the linked order
             // line's served quantity, and then the link is cleared. This runs before the base delete
             // so the order lines no longer reference the deleted lines. Lines with no linked order
             // line are passed over.
-            foreach (LineaAlbaran lineaAlbaran in obj.Lineas.Where(l => l.LineaPedidoAsociada != null))
+            foreach (LineaAlbaran lineaAlbaran in albaran.Lineas.Where(l => l.LineaPedidoAsociada != null))
             {
                 lineaAlbaran.LineaPedidoAsociada.CantidadServida -= lineaAlbaran.CantidadEntregada;
                 RepositoryFactory.SaveOrUpdate(lineaAlbaran.LineaPedidoAsociada);
                 lineaAlbaran.LineaPedidoAsociada = null;
             }
 
-            RepositoryFactory.SaveOrUpdate(obj);
+            RepositoryFactory.SaveOrUpdate(albaran);
 
             // Orders that point at this delivery note are unlinked and saved before the base
             // delete, so the removed note is not left referenced.
@@ -180,9 +180,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             return validationResult != null && validationResult.IsValid;
         }
 
-        public override PieCicloOPFDto CalculatePie(Ralrolio.Evolution.Application.Dto.Facturacion.Ventas.CicloOPFDto Dto)
+        public override PieCicloOPFDto CalculatePie(Ralrolio.Evolution.Application.Dto.Facturacion.Ventas.CicloOPFDto dto)
         {
-            return CalculatePie<LineaAlbaranDto>(Dto, ((AlbaranComercialDto)Dto).Lineas);
+            return CalculatePie<LineaAlbaranDto>(dto, ((AlbaranComercialDto)dto).Lineas);
         }
 
         #endregion        
@@ -448,8 +448,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         /// </summary>
         public override IList<SerieComercialDto> GetSeriesComerciales(EmpresaDto empresa)
         {
-            var serie = new DirectSpecification<EmpresaFacturacion>(x => x.Empresa.Id == empresa.Id);
-            IList<SerieComercial> series = RepositoryFactory.GetAllMatching(serie)
+            var spec = new DirectSpecification<EmpresaFacturacion>(x => x.Empresa.Id == empresa.Id);
+            IList<SerieComercial> series = RepositoryFactory.GetAllMatching(spec)
                 .Select(c => c.SeriesComerciales).FirstOrDefault();
             if (series == null) return new List<SerieComercialDto>();
             return series.Where(c => c.Ventas).ProjectedAsCollection<SerieComercial, SerieComercialDto>();
@@ -457,18 +457,18 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
         public IList<AlmacenDto> GetAlmacenes(EmpresaDto empresa)
         {
-            var serie = new DirectSpecification<Almacen>(x => x.Empresa.Id == empresa.Id);
-            IList<AlmacenDto> series = RepositoryFactory.GetAllMatching(serie).ProjectedAsCollection<Almacen, AlmacenDto>();
-            return series;
+            var spec = new DirectSpecification<Almacen>(x => x.Empresa.Id == empresa.Id);
+            IList<AlmacenDto> almacenes = RepositoryFactory.GetAllMatching(spec).ProjectedAsCollection<Almacen, AlmacenDto>();
+            return almacenes;
         }
 
         public IList<AlbaranComercialListDto> GetAllAlbaranesComercialesByEmpresa(EmpresaDto Empresa)
         {
-            var albaranes = new DirectSpecification<AlbaranComercial>(x => x.Empresa.Id == Empresa.Id); 
+            var spec = new DirectSpecification<AlbaranComercial>(x => x.Empresa.Id == Empresa.Id); 
 
-            IList<AlbaranComercial> aux = RepositoryFactory.GetAllMatching(albaranes).ToList();
+            IList<AlbaranComercial> albaranes = RepositoryFactory.GetAllMatching(spec).ToList();
             List<AlbaranComercialListDto> retVal = new List<AlbaranComercialListDto>();
-            foreach (AlbaranComercial o in aux)
+            foreach (AlbaranComercial o in albaranes)
             {
                 AlbaranComercialListDto dto = o.ProjectedAs<AlbaranComercialListDto>();
                 retVal.Add(dto);
@@ -524,39 +524,39 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             {
                 if (item.Lineas != null)
                 {
-                    foreach (var lineas in item.Lineas)
+                    foreach (var linea in item.Lineas)
                     {
                         // A zero in any amount or pending-quantity bound means that bound is not
                         // applied. Pending quantity is Cantidad minus CantidadEntregada, so 10
                         // ordered and 4 delivered gives 6.
-                        if ((articulo == null || (lineas.Articulo != null && lineas.Articulo.Id == articulo.Id)) &&
-                        (importeDesde == 0 || lineas.Importe.CompareTo(importeDesde) >= 0) &&
-                        (importeHasta == 0 || lineas.Importe.CompareTo(importeHasta) <= 0) &&
-                        (cantidadPendienteDesde == 0 || (lineas.Cantidad - lineas.CantidadEntregada).CompareTo(cantidadPendienteDesde) >= 0) &&
-                        (CantidadPendienteHasta == 0 || (lineas.Cantidad - lineas.CantidadEntregada).CompareTo(CantidadPendienteHasta) <= 0) &&
+                        if ((articulo == null || (linea.Articulo != null && linea.Articulo.Id == articulo.Id)) &&
+                        (importeDesde == 0 || linea.Importe.CompareTo(importeDesde) >= 0) &&
+                        (importeHasta == 0 || linea.Importe.CompareTo(importeHasta) <= 0) &&
+                        (cantidadPendienteDesde == 0 || (linea.Cantidad - linea.CantidadEntregada).CompareTo(cantidadPendienteDesde) >= 0) &&
+                        (CantidadPendienteHasta == 0 || (linea.Cantidad - linea.CantidadEntregada).CompareTo(CantidadPendienteHasta) <= 0) &&
                         (!item.FechaEntrega.HasValue || fechaEntregaOfertadaDesde <= item.FechaEntrega.Value) &&
                         (!item.FechaEntrega.HasValue || fechaEntregaOfertadaHasta >= item.FechaEntrega.Value) &&
                         (fechaEntregaOfertadaDesde == DateTime.MinValue || fechaEntregaOfertadaHasta == DateTime.MaxValue || item.FechaEntrega.HasValue) &&
-                        (almacen == null || (almacen != null && lineas.AlmacenSalida != null && lineas.AlmacenSalida.Id == almacen.Id)))
+                        (almacen == null || (almacen != null && linea.AlmacenSalida != null && linea.AlmacenSalida.Id == almacen.Id)))
                         {
                             LineaAlbaranListadoDto o = new LineaAlbaranListadoDto();
                             o.Cliente = item.ClienteString;
                             o.SerieComercial = item.SerieComercialString;
                             o.NumeroAlbaran = item.Codigo;
-                            o.Articulo = lineas.Articulo != null ? string.Format("{0} - {1}", lineas.Articulo.Codigo, lineas.DescripcionArticulo) : string.Empty;
-                            o.Precio = lineas.Precio;
-                            o.Importe = lineas.Importe;
-                            o.Cantidad = lineas.Cantidad;
+                            o.Articulo = linea.Articulo != null ? string.Format("{0} - {1}", linea.Articulo.Codigo, linea.DescripcionArticulo) : string.Empty;
+                            o.Precio = linea.Precio;
+                            o.Importe = linea.Importe;
+                            o.Cantidad = linea.Cantidad;
                             // Zero values in the numeric columns are shown as empty text.
-                            o.CantidadEntregada = lineas.CantidadEntregada != 0 ? lineas.CantidadEntregada.ToString() : string.Empty;
+                            o.CantidadEntregada = linea.CantidadEntregada != 0 ? linea.CantidadEntregada.ToString() : string.Empty;
                             // When more has been delivered than ordered, the pending quantity is
                             // shown as empty instead of a negative number.
-                            o.CantidadPendiente = lineas.Cantidad >= lineas.CantidadEntregada ? (lineas.Cantidad - lineas.CantidadEntregada).ToString() : string.Empty;
-                            o.IVA = lineas.IVAUsado != 0 ? lineas.IVAUsado.ToString() : string.Empty;
-                            o.Garantia = lineas.Garantia != 0 ? lineas.Garantia.ToString() : string.Empty;
-                            o.RecargoEquivalencia = lineas.RecargoEquivalencia != 0 ? lineas.RecargoEquivalencia.ToString() : string.Empty;
+                            o.CantidadPendiente = linea.Cantidad >= linea.CantidadEntregada ? (linea.Cantidad - linea.CantidadEntregada).ToString() : string.Empty;
+                            o.IVA = linea.IVAUsado != 0 ? linea.IVAUsado.ToString() : string.Empty;
+                            o.Garantia = linea.Garantia != 0 ? linea.Garantia.ToString() : string.Empty;
+                            o.RecargoEquivalencia = linea.RecargoEquivalencia != 0 ? linea.RecargoEquivalencia.ToString() : string.Empty;
                             o.FechaEntregaOfertada = item.FechaEntrega;
-                            o.AlmacenSalida = (lineas.AlmacenSalida != null) ? string.Format("{0} - {1}", lineas.AlmacenSalida.Codigo, lineas.AlmacenSalida.Nombre) : string.Empty;
+                            o.AlmacenSalida = (linea.AlmacenSalida != null) ? string.Format("{0} - {1}", linea.AlmacenSalida.Codigo, linea.AlmacenSalida.Nombre) : string.Empty;
 
                             retVal.Add(o);
                         }
@@ -598,20 +598,20 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 a.SerieComercial = item.SerieComercialString;
                 a.Lineas = new List<LineaAlbaranListadoDto>();
 
-                foreach (LineaAlbaran lineas in item.Lineas)
+                foreach (LineaAlbaran linea in item.Lineas)
                 {
                     // A note is listed even when none of its lines match the article, and it then
                     // has an empty line list.
-                    if ((articulo == null || (lineas.Articulo != null && lineas.Articulo.Id == articulo.Id)))
+                    if ((articulo == null || (linea.Articulo != null && linea.Articulo.Id == articulo.Id)))
                     {
                         a.Lineas.Add(new LineaAlbaranListadoDto
                         {
-                            AlmacenSalida = lineas.AlmacenSalida == null ? string.Empty : lineas.AlmacenSalida.Nombre,
-                            Cantidad = lineas.Cantidad,
-                            Articulo = lineas.Articulo == null ? string.Empty : string.Format("{0} - {1}", lineas.Articulo.Id, lineas.DescripcionArticulo),
-                            FechaEntregaOfertada = lineas.FechaEntregaOfertada,
-                            Importe = lineas.Importe,
-                            Precio = lineas.Precio
+                            AlmacenSalida = linea.AlmacenSalida == null ? string.Empty : linea.AlmacenSalida.Nombre,
+                            Cantidad = linea.Cantidad,
+                            Articulo = linea.Articulo == null ? string.Empty : string.Format("{0} - {1}", linea.Articulo.Id, linea.DescripcionArticulo),
+                            FechaEntregaOfertada = linea.FechaEntregaOfertada,
+                            Importe = linea.Importe,
+                            Precio = linea.Precio
                         });
                     }
                 }
@@ -708,21 +708,21 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             albaran.Estado = baseEntity.Estado;
             foreach (LineaAlbaran lineaAlbaran in baseEntity.Lineas)
             {
-                LineaAlbaran lineaAlbaranAlbaran = LineaAlbaranFactory.CreateLineaAlbaran();
-                lineaAlbaranAlbaran = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(lineaAlbaranAlbaran, lineaAlbaran, true);
-                lineaAlbaranAlbaran.Articulo = lineaAlbaran.Articulo;
-                lineaAlbaranAlbaran.AlmacenSalida = lineaAlbaran.AlmacenSalida;
+                LineaAlbaran nuevaLinea = LineaAlbaranFactory.CreateLineaAlbaran();
+                nuevaLinea = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(nuevaLinea, lineaAlbaran, true);
+                nuevaLinea.Articulo = lineaAlbaran.Articulo;
+                nuevaLinea.AlmacenSalida = lineaAlbaran.AlmacenSalida;
                 foreach (var nota in lineaAlbaran.Notas)
                 {
-                    lineaAlbaranAlbaran.Notas.Add(CopiarNota(nota));
+                    nuevaLinea.Notas.Add(CopiarNota(nota));
                 }
-                lineaAlbaranAlbaran.Representante1 = lineaAlbaran.Representante1 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante1.Id) : null;
-                lineaAlbaranAlbaran.Representante2 = lineaAlbaran.Representante2 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante2.Id) : null;
-                lineaAlbaranAlbaran.Representante3 = lineaAlbaran.Representante3 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante3.Id) : null;
-                lineaAlbaranAlbaran.Estado = lineaAlbaran.Estado != null ? RepositoryFactory.GetById<EstadoLineaAlbaran>(lineaAlbaran.Estado.Id) : null;
-                lineaAlbaranAlbaran.IVA = lineaAlbaran.IVA != null ? RepositoryFactory.GetById<IVA>(lineaAlbaran.IVA.Id) : null;
-                lineaAlbaranAlbaran.IGIC = lineaAlbaran.IGIC != null ? RepositoryFactory.GetById<IGIC>(lineaAlbaran.IGIC.Id) : null;
-                albaran.Lineas.Add(lineaAlbaranAlbaran);
+                nuevaLinea.Representante1 = lineaAlbaran.Representante1 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante1.Id) : null;
+                nuevaLinea.Representante2 = lineaAlbaran.Representante2 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante2.Id) : null;
+                nuevaLinea.Representante3 = lineaAlbaran.Representante3 != null ? RepositoryFactory.GetById<RepresentanteComercial>(lineaAlbaran.Representante3.Id) : null;
+                nuevaLinea.Estado = lineaAlbaran.Estado != null ? RepositoryFactory.GetById<EstadoLineaAlbaran>(lineaAlbaran.Estado.Id) : null;
+                nuevaLinea.IVA = lineaAlbaran.IVA != null ? RepositoryFactory.GetById<IVA>(lineaAlbaran.IVA.Id) : null;
+                nuevaLinea.IGIC = lineaAlbaran.IGIC != null ? RepositoryFactory.GetById<IGIC>(lineaAlbaran.IGIC.Id) : null;
+                albaran.Lineas.Add(nuevaLinea);
             }
             return albaran;
         }

@@ -81,10 +81,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 			// Lines are replaced as a whole: any line that is not in the DTO is removed.
 			facturaComercial.Lineas.Clear();
-			foreach (LineaFacturaDto x in dto.Lineas)
+			foreach (LineaFacturaDto lineaDto in dto.Lineas)
 			{
-				var z = LineaFacturaEntityFromDto(x);
-				facturaComercial.Lineas.Add(z);
+				var linea = LineaFacturaEntityFromDto(lineaDto);
+				facturaComercial.Lineas.Add(linea);
 			}
 			return facturaComercial;
 		}
@@ -127,10 +127,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 			return validationResults != null && validationResults.IsValid;
 		}
 
-		public override PieCicloOPFDto CalculatePie(CicloOPFDto Dto)
+		public override PieCicloOPFDto CalculatePie(CicloOPFDto dto)
 		{
 			// The DTO must be a FacturaComercialDto, or the cast throws InvalidCastException.
-			return CalculatePie<LineaFacturaDto>(Dto, ((FacturaComercialDto)Dto).Lineas);
+			return CalculatePie<LineaFacturaDto>(dto, ((FacturaComercialDto)dto).Lineas);
 		}
 
 		public LineaFacturaDto NewLineaFactura()
@@ -144,12 +144,12 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 		/// </summary>
 		public override MonedaDto GetMonedaPorDefecto(EmpresaDto empresa)
 		{
-			var spec1 = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
+			var spec = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
 				x => (x.Empresa.Id==empresa.Id));
 
-			var response= RepositoryFactory.GetAllMatching<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(spec1).Select(c => c.Moneda).FirstOrDefault();
+			var moneda= RepositoryFactory.GetAllMatching<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(spec).Select(c => c.Moneda).FirstOrDefault();
 
-			return response != null ? response.ProjectedAs<MonedaDto>(TypeAdapter) : RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Maestros.Moneda>(1).ProjectedAs<MonedaDto>(TypeAdapter);
+			return moneda != null ? moneda.ProjectedAs<MonedaDto>(TypeAdapter) : RepositoryFactory.GetById<Ralrolio.Evolution.Domain.Entities.Maestros.Moneda>(1).ProjectedAs<MonedaDto>(TypeAdapter);
 		}
 
 		public override SerieComercialDto GetSerieComercialByDefault(ClienteDto cliente,EmpresaDto empresa)
@@ -161,9 +161,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 			SerieComercial result = null;
 			if (cliente != null)
 			{
-				var spec0 = new DirectSpecification<OfertaComercial>(x => x.Cliente.Id== cliente.Id && x.SerieComercial!=null);
+				var spec = new DirectSpecification<OfertaComercial>(x => x.Cliente.Id== cliente.Id && x.SerieComercial!=null);
 
-				var res=RepositoryFactory.GetAllMatching(spec0);
+				var res=RepositoryFactory.GetAllMatching(spec);
 
 				var orderres=res.OrderByDescending(x => x.Id);
 
@@ -174,9 +174,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 			}
 			if ((result == null)&&(empresa!=null))
 			{
-				var spec1 = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(x=>x.Empresa.Id == empresa.Id);
+				var spec = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(x=>x.Empresa.Id == empresa.Id);
 
-				var series = RepositoryFactory.GetAllMatching(spec1).Select(c => c.SeriesComerciales).FirstOrDefault();
+				var series = RepositoryFactory.GetAllMatching(spec).Select(c => c.SeriesComerciales).FirstOrDefault();
 
 				// If several series are flagged Predeterminada, the first in collection order
 				// wins. An empty or missing list leaves result null, so the next step is tried.
@@ -187,9 +187,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 			if ((result == null)&&(empresa!=null))
 			{
-				var spec0 = new DirectSpecification<OfertaComercial>(x => x.Empresa.Id 	== empresa.Id  && x.SerieComercial!=null);
+				var spec = new DirectSpecification<OfertaComercial>(x => x.Empresa.Id 	== empresa.Id  && x.SerieComercial!=null);
 
-				var res=RepositoryFactory.GetAllMatching(spec0);
+				var res=RepositoryFactory.GetAllMatching(spec);
 
 				var orderres=res.OrderByDescending(x => x.Id);
 
@@ -202,35 +202,35 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 		public override int GetNextCodigo(EmpresaDto empresa, SerieComercialDto serie)
 		{
-			var spec0 = new DirectSpecification<FacturaComercial>(
+			var spec = new DirectSpecification<FacturaComercial>(
 				x => (x.Empresa.Id == empresa.Id) &&
 				     (x.SerieComercial.Id == serie.Id));
 
 			// Only Codigo is read. Invoices with a null SerieComercial would make the Id
 			// comparison in the specification depend on how the repository evaluates it.
-			var response = RepositoryFactory.GetAllMatching(spec0).Select(x => x.Codigo).ToList();
+			var codigos = RepositoryFactory.GetAllMatching(spec).Select(x => x.Codigo).ToList();
 
 			// Codes are strings, and only those that parse as int count toward the next number.
 			// For example, codes "7", "12" and "A3" give max 12 and a result of 13. An empty
 			// series gives 1.
-			int intResponse;
+			int numero;
 			int max = 0;
-			// response is never null after ToList and Count >= 0 always holds, so the loop runs on
+			// codigos is never null after ToList and Count >= 0 always holds, so the loop runs on
 			// every result; with no invoices in the series it is skipped and max stays 0.
-			if (response != null && response.Count >= 0)
+			if (codigos != null && codigos.Count >= 0)
 			{
-				foreach (string rs in response)
-					if (int.TryParse(rs, out intResponse))
-						max = max > intResponse ? max : intResponse;
+				foreach (string codigo in codigos)
+					if (int.TryParse(codigo, out numero))
+						max = max > numero ? max : numero;
 			}
 			return max+1;
 		}
 
 		public override IList<TipoNotaDto> GetTiposNota()
 		{
-			var spec0 =
+			var spec =
 				new DirectSpecification<TipoNota>(x => x.AplicarEnFactura);
-			return RepositoryFactory.GetAllMatching(spec0).ProjectedAsCollection<TipoNota, TipoNotaDto>();
+			return RepositoryFactory.GetAllMatching(spec).ProjectedAsCollection<TipoNota, TipoNotaDto>();
 		}
 
 		public IList<FacturaComercialListDto> GetAllFacturasComercialesByEmpresa(EmpresaDto Empresa)
@@ -238,11 +238,11 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 			var spec = new DirectSpecification<FacturaComercial>(x => (x.Empresa.Id == Empresa.Id));
 
-			var response = RepositoryFactory.GetAllMatching(spec).ToList();
+			var facturas = RepositoryFactory.GetAllMatching(spec).ToList();
 
 			var res = new List<FacturaComercialListDto>();
 
-			foreach (FacturaComercial r in response)
+			foreach (FacturaComercial r in facturas)
 			{
 				// Projected without TypeAdapter, unlike the other projections in this class.
 				FacturaComercialListDto resdto = r.ProjectedAs<FacturaComercialListDto>();
@@ -254,15 +254,15 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 		public override IList<SerieComercialDto> GetSeriesComerciales(EmpresaDto empresa)
 		{
-			var spec0 = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
+			var spec = new DirectSpecification<global::Ralrolio.Evolution.Facturacion.Domain.Entities.Facturacion.EmpresaFacturacion>(
 					x => (x.Empresa.Id == empresa.Id));
 
-			var response2 = RepositoryFactory.GetAllMatching(spec0).Select(
+			var series = RepositoryFactory.GetAllMatching(spec).Select(
 					c => c.SeriesComerciales).FirstOrDefault();
-			if (response2 == null) return new List<SerieComercialDto>();
+			if (series == null) return new List<SerieComercialDto>();
 			// Only series flagged Ventas are returned. A company with no EmpresaFacturacion row
 			// gets an empty list.
-			return response2.Where(c=>c.Ventas).ProjectedAsCollection<SerieComercial,SerieComercialDto>();
+			return series.Where(c=>c.Ventas).ProjectedAsCollection<SerieComercial,SerieComercialDto>();
 			
 		}
 
@@ -273,10 +273,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 		public IList<PedidoComercialDto> GetPedidosPorCliente(ClienteDto cliente)
 		{
-			var spec0 = new DirectSpecification<PedidoComercial>(
+			var spec = new DirectSpecification<PedidoComercial>(
 				x => x.Cliente.Id == cliente.Id);
 
-			return RepositoryFactory.GetAllMatching(spec0).ProjectedAsCollection<PedidoComercial,PedidoComercialDto>();
+			return RepositoryFactory.GetAllMatching(spec).ProjectedAsCollection<PedidoComercial,PedidoComercialDto>();
 		}
 		
 		public IList<FacturaComercialListadoDto> GetListadoFacturasComerciales(EmpresaDto empresa, ClienteDto cliente, SerieComercialDto serie, EstadoFacturaDto estado,string numeroFactura, DateTime fechaFacturaDesde, DateTime fechaFacturaHasta)
@@ -285,32 +285,32 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
 			// A null FechaEntregaFactura passes both date bounds, so undated invoices are always
 			// listed. numeroFactura must match Codigo exactly; null or empty disables that filter.
-			var spec0 = new DirectSpecification<FacturaComercial>(
+			var spec = new DirectSpecification<FacturaComercial>(
 				item => (item.Empresa.Id == empresa.Id) 
 				&& (string.IsNullOrEmpty(numeroFactura) || item.Codigo.CompareTo(numeroFactura) == 0)
 				&&((!item.FechaEntregaFactura.HasValue) || item.FechaEntregaFactura.Value >= fechaFacturaDesde)
 				&&((!item.FechaEntregaFactura.HasValue) || item.FechaEntregaFactura <= fechaFacturaHasta));
 
-			var response=RepositoryFactory.GetAllMatching(spec0);
+			var query=RepositoryFactory.GetAllMatching(spec);
 
 			// Optional filters are chained onto the query only when the argument is non-null.
 			if (cliente != null)
 			{
-				response = response.Where(item => (item.Cliente.Id == cliente.Id));
+				query = query.Where(item => (item.Cliente.Id == cliente.Id));
 			}
 
 			if (serie != null)
 			{
-				response = response.Where(item => (item.SerieComercial.Id == serie.Id));
+				query = query.Where(item => (item.SerieComercial.Id == serie.Id));
 			}
 
 			if (estado != null)
 			{
-				response = response.Where(item => (item.Estado.Id == estado.Id));
+				query = query.Where(item => (item.Estado.Id == estado.Id));
 			}
 
 			// The query is materialised here, before navigation properties are walked per item.
-			var lst=response.ToList();
+			var lst=query.ToList();
 
 			foreach (FacturaComercial item in lst)
 			{
@@ -453,10 +453,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 			// Line notes are replaced wholesale by the ones in the DTO, so notes left out of the
 			// DTO are dropped from the line.
 			result.Notas.Clear();
-			foreach (NotaDto x in lineaFactura.Notas)
+			foreach (NotaDto notaDto in lineaFactura.Notas)
 			{
-				var z = NotaEntityFromDto(x);
-				result.Notas.Add(z);
+				var nota = NotaEntityFromDto(notaDto);
+				result.Notas.Add(nota);
 			}
 
 			return result;

@@ -164,19 +164,19 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
         public IList<MovimientoStockListDto> GetAllMovimientosStockByEmpresa(EmpresaDto Empresa)
         {
-            var articulosSpecification = new DirectSpecification<MovimientoStock>(x => x.Empresa.Id == Empresa.Id);
-            var articulosAlbaran = RepositoryFactory.GetAllMatching(articulosSpecification).ToList();
+            var movimientosStockSpecification = new DirectSpecification<MovimientoStock>(x => x.Empresa.Id == Empresa.Id);
+            var movimientosStock = RepositoryFactory.GetAllMatching(movimientosStockSpecification).ToList();
 
-            var articulos = new List<MovimientoStockListDto>();
+            var listDtos = new List<MovimientoStockListDto>();
 
-            foreach (var articulo in articulosAlbaran)
+            foreach (var movimientoStock in movimientosStock)
             {
                 // Unlike the other projections, this one does not pass TypeAdapter.
-                var dto = articulo.ProjectedAs<MovimientoStockListDto>();
-                articulos.Add(dto);
+                var dto = movimientoStock.ProjectedAs<MovimientoStockListDto>();
+                listDtos.Add(dto);
             }
 
-            return articulos;
+            return listDtos;
 
         }
 
@@ -210,8 +210,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         public IList<AlmacenDto> GetAlmacenes(EmpresaDto empresa)
         {
             var almacenesEspecification = new DirectSpecification<Almacen>(x => x.Empresa.Id == empresa.Id);
-            var almacen = RepositoryFactory.GetAllMatching(almacenesEspecification).ProjectedAsCollection<Almacen, AlmacenDto>();
-            return almacen;
+            var almacenes = RepositoryFactory.GetAllMatching(almacenesEspecification).ProjectedAsCollection<Almacen, AlmacenDto>();
+            return almacenes;
         }
 
         public IList<TipoMovimientoStockDto> GetTiposMovimientoStock()

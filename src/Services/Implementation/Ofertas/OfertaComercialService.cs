@@ -93,8 +93,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             {
                 // The copy is a new offer with new notes and lines, and it is added to this
                 // offer's Revisiones.
-                OfertaComercial oReion = CopiarOfertaComercial(entity);
-                entity.Revisiones.Add(oReion);
+                OfertaComercial revision = CopiarOfertaComercial(entity);
+                entity.Revisiones.Add(revision);
             }
 
             // The order is built from the DTO rather than from the entity, so it uses exactly the
@@ -147,10 +147,10 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             if (entity.Notas != null)
                 entity.Notas.Clear();
-            foreach (NotaDto itemDtoDomicilio in lineaOferta.Notas)
+            foreach (NotaDto notaDto in lineaOferta.Notas)
             {
-                Nota domicilio = NotaEntityFromDto(itemDtoDomicilio);
-                entity.Notas.Add(domicilio);
+                Nota nota = NotaEntityFromDto(notaDto);
+                entity.Notas.Add(nota);
             }
 
             return entity;
@@ -270,9 +270,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             // Every line is carried over, but each line keeps only the notes whose type applies to
             // orders.
-            foreach (LineaOfertaDto lined in oferta.Lineas)
+            foreach (LineaOfertaDto lineaDto in oferta.Lineas)
             {
-                LineaPedido linea = CopyLineaOfertaToPedido(lined);
+                LineaPedido linea = CopyLineaOfertaToPedido(lineaDto);
                 pedido.Lineas.Add(linea);
             }
             // The footer is calculated last, from a projection of the finished order, so that
@@ -292,9 +292,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         /// </summary>
         public PedidoComercialDto NewPedido(EmpresaDto empresa)
         {
-            PedidoComercialDto oferta = PedidoComercialFactory.CreatePedidoComercial().ProjectedAs<PedidoComercialDto>(this.TypeAdapter);
-            oferta.Empresa = empresa;
-            return oferta;
+            PedidoComercialDto pedido = PedidoComercialFactory.CreatePedidoComercial().ProjectedAs<PedidoComercialDto>(this.TypeAdapter);
+            pedido.Empresa = empresa;
+            return pedido;
         }
 
         public override MonedaDto GetMonedaPorDefecto(EmpresaDto empresa)
@@ -365,9 +365,9 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         /// Totals are calculated from the offer's own lines, so the DTO passed in must be an
         /// OfertaComercialDto or the cast throws.
         /// </summary>
-        public override PieCicloOPFDto CalculatePie(CicloOPFDto Dto)
+        public override PieCicloOPFDto CalculatePie(CicloOPFDto dto)
         {
-            return base.CalculatePie<LineaOfertaDto>(Dto, ((OfertaComercialDto)Dto).Lineas);
+            return base.CalculatePie<LineaOfertaDto>(dto, ((OfertaComercialDto)dto).Lineas);
         }
 
         /// <summary>
@@ -375,8 +375,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         /// </summary>
         public IList<OfertaComercialListDto> GetAllOfertasComercialesByEmpresa(EmpresaDto Empresa)
         {
-            DirectSpecification<OfertaComercial> whereCodigo = new DirectSpecification<OfertaComercial>(x => x.Empresa.Id == Empresa.Id);
-            var ofertasEncontradas = this.RepositoryFactory.GetAllMatching<OfertaComercial>(whereCodigo).ToList();
+            DirectSpecification<OfertaComercial> whereEmpresa = new DirectSpecification<OfertaComercial>(x => x.Empresa.Id == Empresa.Id);
+            var ofertasEncontradas = this.RepositoryFactory.GetAllMatching<OfertaComercial>(whereEmpresa).ToList();
             List<OfertaComercialListDto> listDtos = new List<OfertaComercialListDto>();
             foreach (var oferta in ofertasEncontradas)
             {
@@ -438,12 +438,12 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                       ((c.FechaOferta.HasValue && c.FechaOferta.Value >= fechaOfertaDesde) || !c.FechaOferta.HasValue) &&
                       ((c.FechaOferta.HasValue && c.FechaOferta.Value <= fechaOfertaHasta) || !c.FechaOferta.HasValue));
 
-            var Ofertas = this.RepositoryFactory.GetAllMatching<OfertaComercial>(where).ToList();
+            var ofertas = this.RepositoryFactory.GetAllMatching<OfertaComercial>(where).ToList();
             List<OfertaComercialListadoDto> ofertasListadosDto = new List<OfertaComercialListadoDto>();
 
             // The customer and series filters are checked again in memory, which also drops offers
             // whose customer or series is missing while a filter on that field is set.
-            var group = from c in Ofertas
+            var group = from c in ofertas
                         where (cliente == null || (cliente != null && c.Cliente != null && c.Cliente.Id == cliente.Id))
                            && (serie == null || (serie != null && c.SerieComercial != null && c.SerieComercial.Id == serie.Id))
                         select new

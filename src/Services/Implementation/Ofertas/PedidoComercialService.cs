@@ -569,11 +569,11 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             {
                 DirectSpecification<OfertaComercial> specification = new DirectSpecification<OfertaComercial>(x => x.Cliente.Id == cliente.Id && x.SerieComercial != null);
 
-                IQueryable<OfertaComercial> pedidos = RepositoryFactory.GetAllMatching(specification);
+                IQueryable<OfertaComercial> ofertas = RepositoryFactory.GetAllMatching(specification);
 
-                if (pedidos.OrderByDescending(c => c.Id).Count() != 0)
+                if (ofertas.OrderByDescending(c => c.Id).Count() != 0)
                 {
-                    serieComercial = pedidos.OrderByDescending(c => c.Id).Select(c => c.SerieComercial).FirstOrDefault();
+                    serieComercial = ofertas.OrderByDescending(c => c.Id).Select(c => c.SerieComercial).FirstOrDefault();
                 }
                 else
                 {
@@ -596,11 +596,11 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             {                                
                 DirectSpecification<OfertaComercial> specification = new DirectSpecification<OfertaComercial>(x => x.Empresa.Id == empresa.Id && x.SerieComercial != null);
 
-                IQueryable<OfertaComercial> pedidos = RepositoryFactory.GetAllMatching(specification);
+                IQueryable<OfertaComercial> ofertas = RepositoryFactory.GetAllMatching(specification);
 
-                if (pedidos.OrderByDescending(c => c.Id).Count() != 0)
+                if (ofertas.OrderByDescending(c => c.Id).Count() != 0)
                 {
-                    serieComercial = pedidos.OrderByDescending(c => c.Id).Select(c => c.SerieComercial).FirstOrDefault();
+                    serieComercial = ofertas.OrderByDescending(c => c.Id).Select(c => c.SerieComercial).FirstOrDefault();
                 }
                 else
                 {
@@ -649,19 +649,19 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         {
             var specification = new DirectSpecification<PedidoComercial>(x => x.Empresa.Id == Empresa.Id);
 
-            IList<PedidoComercial> toReturn = this.RepositoryFactory.GetAllMatching(specification).ToList();
+            IList<PedidoComercial> pedidos = this.RepositoryFactory.GetAllMatching(specification).ToList();
 
-            var entitys = new List<PedidoComercialListDto>();
+            var listDtos = new List<PedidoComercialListDto>();
 
-            PedidoComercialListDto entity;
+            PedidoComercialListDto listDto;
 
-            foreach (PedidoComercial pedido in toReturn)
+            foreach (PedidoComercial pedido in pedidos)
             {
-                entity = EntityToList(pedido);
-                entitys.Add(entity);
+                listDto = EntityToList(pedido);
+                listDtos.Add(listDto);
             }
 
-            return entitys;
+            return listDtos;
         }
 
         /// <summary>
@@ -727,14 +727,14 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         /// <summary>
         /// Método para calcular el pie de imputación a partir de un dto cualquiera.
         /// </summary>
-        /// <param name="Dto">Dto con la información para calcular el pie de imputación.</param>
+        /// <param name="dto">Dto con la información para calcular el pie de imputación.</param>
         /// <returns>Pie con los datos de imputación calculados.</returns>
-        public override PieCicloOPFDto CalculatePie(CicloOPFDto Dto)
+        public override PieCicloOPFDto CalculatePie(CicloOPFDto dto)
         {
             // The dto must be a PedidoComercialDto, otherwise the cast throws. Its lines are the
             // input for the footer calculation.
-            var pedido = (PedidoComercialDto)Dto;
-            return base.CalculatePie(Dto, pedido.Lineas);
+            var pedido = (PedidoComercialDto)dto;
+            return base.CalculatePie(dto, pedido.Lineas);
         }
 
         /// <summary>
@@ -794,14 +794,14 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
             // The article and family filters run in memory over each loaded order. An order is
             // kept when at least one of its lines matches, and all of its lines are then listed,
             // not only the matching ones.
-            foreach (PedidoComercial linea in consulta)
+            foreach (PedidoComercial pedido in consulta)
             {
                 // Información del artículo.
                 bool tieneArticulo = true;
 
                 if (articulo != null)
                 {
-                    var filtrado = linea.Lineas.Where(item => item.Articulo != null && item.Articulo.Id == articulo.Id);
+                    var filtrado = pedido.Lineas.Where(item => item.Articulo != null && item.Articulo.Id == articulo.Id);
                     tieneArticulo = filtrado.Count() > 0;
                 }
 
@@ -811,7 +811,7 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 if (familia != null)
                 {
                     // Lines with no article, or whose article has no family, never match the family filter.
-                    var filtrado = linea.Lineas.Where(item => item.Articulo != null && item.Articulo.Familia != null && item.Articulo.Familia.Id == familia.Id);
+                    var filtrado = pedido.Lineas.Where(item => item.Articulo != null && item.Articulo.Familia != null && item.Articulo.Familia.Id == familia.Id);
                     tieneFamilia = filtrado.Count() > 0;
                 }
 
@@ -820,15 +820,15 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                     // The client is shown as "Codigo - Nombre", for example "C01 - Acme".
                     var printLinea = new PedidoComercialListadoDto()
                     {
-                        Codigo = linea.Codigo,
-                        Cliente = $"{linea.Cliente.Codigo} - {linea.Cliente.Nombre}",
-                        SerieComercial = linea.SerieComercial.Serie,
-                        FechaPedido = linea.FechaPedido,
-                        TotalPie = linea.Pie.TotalPie,
+                        Codigo = pedido.Codigo,
+                        Cliente = $"{pedido.Cliente.Codigo} - {pedido.Cliente.Nombre}",
+                        SerieComercial = pedido.SerieComercial.Serie,
+                        FechaPedido = pedido.FechaPedido,
+                        TotalPie = pedido.Pie.TotalPie,
                         Lineas = new List<LineaPedidoComercialListadoDto>()
                     };
 
-                    foreach (LineaPedido pedidoLinea in linea.Lineas)
+                    foreach (LineaPedido pedidoLinea in pedido.Lineas)
                     {
                         printLinea.Lineas.Add(new LineaPedidoComercialListadoDto()
                         {
@@ -856,37 +856,37 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         /// <returns>Nuevo elemento clonado.</returns>
         private Ralrolio.Evolution.Domain.Entities.Facturacion.Ventas.PedidoComercial CopiarPedidoComercial(Ralrolio.Evolution.Domain.Entities.Facturacion.Ventas.PedidoComercial baseEntity)
         {
-            PedidoComercial toClone = PedidoComercialFactory.CreatePedidoComercial();
+            PedidoComercial newEntity = PedidoComercialFactory.CreatePedidoComercial();
 
             // A fresh factory entity receives the copied values, and the commercial fields and
             // references are then assigned explicitly. Notes are recreated as new entities, so the
             // clone shares no note instances with the source.
-            toClone = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(toClone, baseEntity, true);
+            newEntity = DtoEntityPropertyReplicator.CopyPropertyValuesFromDto(newEntity, baseEntity, true);
 
-            toClone.DtoAdicional1 = baseEntity.DtoAdicional1;
-            toClone.DtoAdicional2 = baseEntity.DtoAdicional2;
-            toClone.DtoArticulo = baseEntity.DtoArticulo;
-            toClone.DtoComercial1 = baseEntity.DtoComercial1;
-            toClone.DtoComercial2 = baseEntity.DtoComercial2;
-            toClone.DtoImporteAbono = baseEntity.DtoImporteAbono;
-            toClone.DtoImporteAnticipo = baseEntity.DtoImporteAnticipo;
-            toClone.DtoProntoPago = baseEntity.DtoProntoPago;
-            toClone.Rappel = baseEntity.Rappel;
-            toClone.RappelAdicional = baseEntity.RappelAdicional;
-            toClone.RecFinanciacion = baseEntity.RecFinanciacion;
-            toClone.RecIVA = baseEntity.RecIVA;
-            toClone.RecPortes = baseEntity.RecPortes;
-            toClone.RecRecargoEquivalencia = baseEntity.RecRecargoEquivalencia;
-            toClone.SerieComercial = baseEntity.SerieComercial;
-            toClone.Cliente = baseEntity.Cliente;
-            toClone.Moneda = baseEntity.Moneda;
-            toClone.FormaPago = baseEntity.FormaPago;
-            toClone.TarifaDescuentos = baseEntity.TarifaDescuentos;
-            toClone.TarifaPrecios = baseEntity.TarifaPrecios;
-            toClone.Idioma = baseEntity.Idioma;
-            toClone.TipoEfecto = baseEntity.TipoEfecto;
-            toClone.AlmacenOrigen = baseEntity.AlmacenOrigen;
-            toClone.DomicilioDestino = baseEntity.DomicilioDestino;
+            newEntity.DtoAdicional1 = baseEntity.DtoAdicional1;
+            newEntity.DtoAdicional2 = baseEntity.DtoAdicional2;
+            newEntity.DtoArticulo = baseEntity.DtoArticulo;
+            newEntity.DtoComercial1 = baseEntity.DtoComercial1;
+            newEntity.DtoComercial2 = baseEntity.DtoComercial2;
+            newEntity.DtoImporteAbono = baseEntity.DtoImporteAbono;
+            newEntity.DtoImporteAnticipo = baseEntity.DtoImporteAnticipo;
+            newEntity.DtoProntoPago = baseEntity.DtoProntoPago;
+            newEntity.Rappel = baseEntity.Rappel;
+            newEntity.RappelAdicional = baseEntity.RappelAdicional;
+            newEntity.RecFinanciacion = baseEntity.RecFinanciacion;
+            newEntity.RecIVA = baseEntity.RecIVA;
+            newEntity.RecPortes = baseEntity.RecPortes;
+            newEntity.RecRecargoEquivalencia = baseEntity.RecRecargoEquivalencia;
+            newEntity.SerieComercial = baseEntity.SerieComercial;
+            newEntity.Cliente = baseEntity.Cliente;
+            newEntity.Moneda = baseEntity.Moneda;
+            newEntity.FormaPago = baseEntity.FormaPago;
+            newEntity.TarifaDescuentos = baseEntity.TarifaDescuentos;
+            newEntity.TarifaPrecios = baseEntity.TarifaPrecios;
+            newEntity.Idioma = baseEntity.Idioma;
+            newEntity.TipoEfecto = baseEntity.TipoEfecto;
+            newEntity.AlmacenOrigen = baseEntity.AlmacenOrigen;
+            newEntity.DomicilioDestino = baseEntity.DomicilioDestino;
 
             Nota nota;
             foreach (var notaEntity in baseEntity.Notas)
@@ -895,14 +895,14 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 nota.Tipo = notaEntity.Tipo != null ? this.RepositoryFactory.GetById<TipoNota>(notaEntity.Tipo.Id) : null;
                 nota.Contenido = notaEntity.Contenido;
 
-                toClone.Notas.Add(nota);
+                newEntity.Notas.Add(nota);
             }
 
             // Lines are cloned one by one, each into a new line entity with its own new notes.
             foreach (var linea in baseEntity.Lineas)
-                toClone.Lineas.Add(this.CloneLineaPedido(linea));
+                newEntity.Lineas.Add(this.CloneLineaPedido(linea));
 
-            return toClone;
+            return newEntity;
         }
 
         /// <summary>
