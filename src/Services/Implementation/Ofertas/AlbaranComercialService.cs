@@ -437,8 +437,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
         public override IList<TipoNotaDto> GetTiposNota()
         {
             // Only note types flagged AplicarEnAlbaran are offered for delivery notes.
-            var tipos = new DirectSpecification<TipoNota>(x => x.AplicarEnAlbaran);
-            return RepositoryFactory.GetAllMatching(tipos)
+            var spec = new DirectSpecification<TipoNota>(x => x.AplicarEnAlbaran);
+            return RepositoryFactory.GetAllMatching(spec)
                 .ProjectedAsCollection<TipoNota, Ralrolio.Evolution.Application.Dto.Clientes.TipoNotaDto>();
         }
 
@@ -483,8 +483,8 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
         public IList<PedidoComercialDto> GetPedidosPorCliente(ClienteDto cliente)
         {
-            var pedidos = new DirectSpecification<PedidoComercial>(x => x.Cliente.Id == cliente.Id);
-            return RepositoryFactory.GetAllMatching(pedidos)
+            var spec = new DirectSpecification<PedidoComercial>(x => x.Cliente.Id == cliente.Id);
+            return RepositoryFactory.GetAllMatching(spec)
                 .ProjectedAsCollection<PedidoComercial, PedidoComercialDto>();
         }
 

@@ -148,18 +148,18 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
 
             Int32 intCodigo;
 
-            Int32 idMaxCodigo = 0;
+            Int32 maxCodigo = 0;
 
             if (movimientosStock != null && movimientosStock.Count >= 0)
             {
                 foreach (var codigo in movimientosStock)
                     if (Int32.TryParse(codigo, out intCodigo))
-                        idMaxCodigo = (idMaxCodigo > intCodigo) ? idMaxCodigo : intCodigo;
+                        maxCodigo = (maxCodigo > intCodigo) ? maxCodigo : intCodigo;
             }
 
             // There is no overflow check, so a stored code of Int32.MaxValue wraps to a negative
             // number. Two callers running at the same time can get the same value.
-            return idMaxCodigo + 1;
+            return maxCodigo + 1;
         }
 
         public IList<MovimientoStockListDto> GetAllMovimientosStockByEmpresa(EmpresaDto Empresa)

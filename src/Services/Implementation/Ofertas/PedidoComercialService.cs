@@ -141,16 +141,16 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 pedidoEntity.Notas.Clear();
             }
 
-            Nota notaPie;
+            Nota nota;
 
             foreach (var notaDto in dto.Notas)
             {
-                notaPie = notaDto.IsNew ? NotaFactory.CreateNota() : this.RepositoryFactory.GetById<Nota>(notaDto.Id);
+                nota = notaDto.IsNew ? NotaFactory.CreateNota() : this.RepositoryFactory.GetById<Nota>(notaDto.Id);
 
-                notaPie.Tipo = notaDto.Tipo != null ? this.RepositoryFactory.GetById<TipoNota>(notaDto.Tipo.Id) : null;
-                notaPie.Contenido = notaDto.Contenido;
+                nota.Tipo = notaDto.Tipo != null ? this.RepositoryFactory.GetById<TipoNota>(notaDto.Tipo.Id) : null;
+                nota.Contenido = notaDto.Contenido;
 
-                pedidoEntity.Notas.Add(notaPie);
+                pedidoEntity.Notas.Add(nota);
             }
 
             // Lines follow the same rule as notes: clear, then rebuild from the dto. The entity's
@@ -267,13 +267,13 @@ namespace Ralrolio.Evolution.Facturacion.Application.Services.Implementation.Ofe
                 lineaPedidoEntity.Notas.Clear();
             }
 
-            Nota notaPie;
+            Nota nota;
 
             foreach (var notaDto in lineaPedido.Notas)
             {
-                notaPie = NotaEntityFromDto(notaDto);
+                nota = NotaEntityFromDto(notaDto);
 
-                lineaPedidoEntity.Notas.Add(notaPie);
+                lineaPedidoEntity.Notas.Add(nota);
             }
 
             return lineaPedidoEntity;
